@@ -91,7 +91,7 @@ public class CustomUI
     {
         GUI.DrawTexture(ScreenCenterRect(rect), image);
     }
-    public void Button(Rect rect, Texture2D image, GUIStyle style, ButtonHandler handler,Texture2D Hoverimage = null ,bool Selector = true)
+    public void Button(Rect rect, Texture2D image, GUIStyle style, ButtonHandler handler = null,Texture2D Hoverimage = null ,bool Selector = true)
     {
         // Without a hover image the normal image is drawn tinted; with one, the hover image is
         // drawn untinted.
@@ -113,7 +113,7 @@ public class CustomUI
         }
     }
 
-    public void Button(Rect rect, string text,bool Selector = true)
+    public bool Button(Rect rect, string text,bool Selector = true)
     {
         if (GUI.Button(this.ScreenCenterRect(rect), text))
             {
@@ -121,7 +121,9 @@ public class CustomUI
                     Global.SoundManager.SendMessage("playSelectorSound");
                 else if(!Selector)
                     Global.SoundManager.SendMessage("PlayDeselectorSound");
+                return true;
             }
+        return false;
     }
 
     public void MouseMoveButton(Rect rect, string text, GUIStyle style,bool HoverEnable ,ButtonHandler handler,ButtonHandler Deletebtnhandler,Texture2D Deletebtn = null,bool Selector = true)
@@ -209,7 +211,7 @@ public class CustomUI
         }
     }
 
-    public bool Button(Rect rect, string text, GUIStyle style, ButtonHandler handler,bool active,bool Selector = true)
+    public bool Button(Rect rect, string text, GUIStyle style, ButtonHandler handler = null,bool active = true,bool Selector = true)
     {
         bool mousehover = this.ButtonHover(this.ScreenCenterRect(rect));
         if (GUI.Button(this.ScreenCenterRect(rect), text,style))
@@ -227,7 +229,7 @@ public class CustomUI
     /// <summary>
     /// Fires on press rather than release. buttonClick stays true until the next MouseUp.
     /// </summary>
-    public bool Button(Rect rect, string text,ButtonHandler handler,bool active,bool Selector = true)
+    public bool Button(Rect rect, string text,ButtonHandler handler,bool active = true,bool Selector = true)
     {
         bool mousehover = this.ButtonHover(this.ScreenCenterRect(rect));
 		Event e = Event.current;

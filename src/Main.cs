@@ -42,7 +42,9 @@ public static class Scene
 		line.tag = "lines";
 		line.SetActive(false);
 
+		// Built inactive, as a scene loads: Awake and OnEnable run once every field is set.
 		GameObject main = new GameObject("Main Camera");
+		main.SetActive(false);
 		main.tag = "MainCamera";
 		Camera mainCam = main.AddComponent<Camera>();
 		mainCam.orthographic = true;
