@@ -20,7 +20,7 @@ public class Constants : MonoBehaviour
 IEnumerator download()
     {
 	print("HERE");
-        string url = "http://203.0.113.10/adultdraw/ws/?c=play&func=receivedrawing";
+        string url = Global.serverName + "/ws/?c=play&func=receivedrawing";
  
         WWWForm form = new WWWForm();
         form.AddField("iPlayID", 818);

@@ -343,7 +343,7 @@ public class CustomUI
 		string currentTextOut = currentTextIn;
 		GUI.SetNextControlName(fieldName);
 		// The invisible tap area exists only while no keyboard is active. The tap records
-		// fieldName, so only that field mirrors keyboard.text.
+		// fieldName, so only that field mirrors keyboard.text while the keyboard is open.
 		if (keyboard == null || (keyboard != null && !keyboard.active) )
 		{
 			Button(ScreenCenterRect(rect), string.Empty, GUIStyle.none,false, delegate
@@ -353,7 +353,7 @@ public class CustomUI
 			});
 		}
 		
-		if (keyboard != null && FieldSelected == fieldName)
+		if (keyboard != null && keyboard.active && FieldSelected == fieldName)
 		{	
 			currentTextOut = keyboard.text;
 			string innertext = (currentTextOut == string.Empty) ? defaultText : currentTextOut;
@@ -392,7 +392,7 @@ public class CustomUI
 			});
 		}
 
-		if (keyboard != null && FieldSelected == fieldName)
+		if (keyboard != null && keyboard.active && FieldSelected == fieldName)
 		{
 			text = keyboard.text;
 			string Innertext = text;
@@ -427,7 +427,7 @@ public class CustomUI
 			});
 		}
 		
-		if (keyboard != null && FieldSelected == fieldName)
+		if (keyboard != null && keyboard.active && FieldSelected == fieldName)
 		{
 			text = keyboard.text;
 			string Innertext = text;
@@ -465,7 +465,7 @@ public class CustomUI
 			});
 		}
 		
-		if (keyboard != null && FieldSelected == fieldName)
+		if (keyboard != null && keyboard.active && FieldSelected == fieldName)
 		{	
 			currentTextOut = keyboard.text;
 			string innertext = (currentTextOut == string.Empty) ? defaultText : currentTextOut;

@@ -36,11 +36,11 @@ public static class Scene
 		GameObject plane = new GameObject("DrawingPlane");
 		plane.AddComponent<MeshRenderer>();
 		plane.AddComponent<scale>().gameplayCam = gamePlayCam;
-		// The line every replayed stroke is cloned from; the guess screen finds the clones by tag.
+		// The prefab every replayed stroke is cloned from; the guess screen finds the clones by tag.
 		GameObject line = new GameObject("Line");
 		line.AddComponent<LineRenderer>();
 		line.tag = "lines";
-		line.SetActive(false);
+		UnityEngine.Runtime.MakePrefab(line);
 
 		// Built inactive, as a scene loads: Awake and OnEnable run once every field is set.
 		GameObject main = new GameObject("Main Camera");

@@ -6,9 +6,17 @@ namespace UnityEngine
 {
 	public static class Screen
 	{
-		public static int width { get { return 720; } }
-		public static int height { get { return 1280; } }
+		static int w = 720, h = 1280;
+		public static int width { get { return w; } }
+		public static int height { get { return h; } }
 		public static float dpi { get { return 320f; } }
+
+		/// <summary>Sets the screen size; Runtime.Reset puts 720x1280 back.</summary>
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			w = width;
+			h = height;
+		}
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }

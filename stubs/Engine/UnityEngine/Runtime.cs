@@ -96,6 +96,7 @@ namespace UnityEngine
 			inEndOfFrame = false;
 			QuitRequested = false;
 			Random.seed = 1;
+			Screen.SetResolution(720, 1280, true);
 			Input.Clear();
 			TouchScreenKeyboard.Clear();
 			GUI.Clear();
@@ -605,9 +606,31 @@ namespace UnityEngine
 					continue;
 				}
 				if (Ready(co, endPhase))
+				{
+					JoinThreads(co.routine);
 					Step(co);
+				}
 			}
 			coroutines.RemoveAll(c => c.done);
+		}
+
+		// A coroutine that started a worker thread (the scripts parse JSON that way and poll a flag
+		// each frame) sees it finished, as it would in Unity where a frame takes real time. Its
+		// locals are fields of the iterator (and of a lambda's closure).
+		static void JoinThreads(object routine)
+		{
+			foreach (FieldInfo f in routine.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				object v = f.GetValue(routine);
+				if (v is System.Threading.Thread)
+				{
+					System.Threading.Thread t = (System.Threading.Thread)v;
+					if (t.IsAlive)
+						t.Join(10000);
+				}
+				else if (v != null && f.FieldType.Name.Contains("DisplayClass") && f.FieldType != routine.GetType())
+					JoinThreads(v);
+			}
 		}
 
 		internal static void AddInvoke(MonoBehaviour owner, string name, float delay, float rate)
