@@ -346,7 +346,7 @@ public class CustomUI
 		// fieldName, so only that field mirrors keyboard.text while the keyboard is open.
 		if (keyboard == null || (keyboard != null && !keyboard.active) )
 		{
-			Button(ScreenCenterRect(rect), string.Empty, GUIStyle.none,false, delegate
+			Button(rect, string.Empty, GUIStyle.none,false, delegate
 			{
 				FieldSelected = fieldName;
 				keyboard = TouchScreenKeyboard.Open(currentTextOut);
@@ -385,7 +385,7 @@ public class CustomUI
 	{
 		if (keyboard == null || (keyboard != null && !keyboard.active) )
 		{
-			Button(ScreenCenterRect(rect), string.Empty, GUIStyle.none,false, delegate
+			Button(rect, string.Empty, GUIStyle.none,false, delegate
 			{
 				FieldSelected = fieldName;
 				keyboard = TouchScreenKeyboard.Open(text);
@@ -420,7 +420,7 @@ public class CustomUI
 		GUI.SetNextControlName(fieldName);
 		if (keyboard == null || (keyboard != null && !keyboard.active) )
 		{
-			Button(ScreenCenterRect(rect), string.Empty, GUIStyle.none,false, delegate
+			Button(rect, string.Empty, GUIStyle.none,false, delegate
 			{
 				FieldSelected = fieldName;
 				keyboard = TouchScreenKeyboard.Open(text);
@@ -458,7 +458,7 @@ public class CustomUI
 		GUI.SetNextControlName(fieldName);
 		if (keyboard == null || (keyboard != null && !keyboard.active) )
 		{
-			Button(ScreenCenterRect(rect), string.Empty, GUIStyle.none,false ,delegate
+			Button(rect, string.Empty, GUIStyle.none,false ,delegate
 			{
 				FieldSelected = fieldName;
 				keyboard = TouchScreenKeyboard.Open(currentTextOut);

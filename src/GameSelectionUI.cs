@@ -58,10 +58,287 @@ public class GameSelectionUI : MonoBehaviour
 	}
 	#endregion
 
+	#region private member
+	private CustomUI UI;
+	private AlertUI Alert;
+	private DragablePanel GameSelectionPanel;
+	private GUISkin skin;
+	private GUIStyle LabelStyle1, LabelStyle2, LabelStyle3, LabelStyle4;
+	private Texture2D rowbg, yourturn, theirturn, suggested, playbtn, guessbtn, defaultpic;
+	private bool refreshing;
+	private float Ypos;
+	#endregion
+
+	#region MonoBehaviour functions
+	void OnEnable()
+	{
+		HeaderMenuUI.currentselectedMenu = HeaderMenuUI.selectedMenu.gameselection;
+		HeaderMenuUI.Menustack.Clear();
+		HeaderMenuUI.Menustack.Add("LoginUI");
+		Camera.main.GetComponent<HeaderMenuUI>().enabled = true;
+
+		skin        = (GUISkin)Resources.Load("Skin/GameSelection");
+		LabelStyle1 = skin.customStyles[0];
+		LabelStyle2 = skin.customStyles[1];
+		LabelStyle3 = skin.customStyles[2];
+		LabelStyle4 = skin.customStyles[3];
+		rowbg       = (Texture2D)Resources.Load("GameSelection/rowbg");
+		yourturn    = (Texture2D)Resources.Load("GameSelection/yourturn");
+		theirturn   = (Texture2D)Resources.Load("GameSelection/theirturn");
+		suggested   = (Texture2D)Resources.Load("GameSelection/suggested");
+		playbtn     = (Texture2D)Resources.Load("GameSelection/playbtn");
+		guessbtn    = (Texture2D)Resources.Load("GameSelection/guessbtn");
+		defaultpic  = (Texture2D)Resources.Load("GameSelection/defaultpic");
+
+		UI = new CustomUI();
+		Alert = new AlertUI();
+		GameSelectionPanel = new DragablePanel();
+		GameSelectionPanel.RefreshingEnable = true;
+	}
+
+	void OnDisable()
+	{
+		Camera.main.GetComponent<HeaderMenuUI>().enabled = false;
+	}
+
+	void Update()
+	{
+		GameSelectionPanel.AfterDrag();
+		// Pulling the list down far enough asks the server for it again.
+		if(GameSelectionPanel.RefreshStart && !GameSelectionPanel.RefreshEnd && !refreshing)
+			StartCoroutine("refreshList");
+	}
+
+	void OnGUI()
+	{
+		UI.SetMatrix();
+		GUI.depth = 20;
+		UI.HoverStatus();
+
+		if(Global.LoadingEnable || disable || Alert.Enable)
+		{
+			UI.disable = true;
+			headerDisable = true;
+			GameSelectionPanel.dragEnable = false;
+		}
+		else if(GameSelectionPanel.dragStart)
+		{
+			UI.disable = true;
+			headerDisable = false;
+		}
+		else
+		{
+			UI.disable = false;
+			headerDisable = false;
+			GameSelectionPanel.dragEnable = true;
+		}
+
+		GameSelectionPanel.Begin(new Rect(0, 0, 2000, 100000));
+		Ypos = 250;
+		Section(yourturn, "your turn");
+		foreach(PlayerData p in yourTurnPlayerData.ToArray())
+			Row(p, Ago(p.time), p.guess == 1 ? guessbtn : playbtn, p.guess == 1 ? "guess" : "play", () => OnYourTurn_Click(p));
+		Section(theirturn, "their turn");
+		foreach(PlayerData p in theirTurnPlayerData.ToArray())
+			Row(p, Ago(p.time), null, null, null);
+		Section(suggested, "suggested players");
+		foreach(PlayerData p in SuggestedPlayerData.ToArray())
+			Row(p, "start a new game", playbtn, "play", () => StartCoroutine(createNewGame(p.userId)));
+		GameSelectionPanel.PanelSize = Ypos - Screen.height / UI.ratio;
+		GameSelectionPanel.End();
+
+		if(Alert.Enable)
+			Alert.Rendrer();
+	}
+	#endregion
+
 	#region Methods
+	void Section(Texture2D bg, string title)
+	{
+		UI.DrawTexture(new Rect(20, Ypos, 680, 60), bg);
+		UI.Label(new Rect(40, Ypos, 640, 60), title, LabelStyle1);
+		Ypos += 70;
+	}
+
+	void Row(PlayerData p, string detail, Texture2D button, string buttonText, CustomUI.ButtonHandler handler)
+	{
+		if(Ypos + GameSelectionPanel.PanelCurrentPos >= -500 && Ypos + GameSelectionPanel.PanelCurrentPos <= Screen.height / UI.ratio)
+		{
+			if(handler != null)
+				UI.Button(new Rect(20, Ypos, 680, 130), string.Empty, GUIStyle.none, true, handler, true);
+			UI.DrawTexture(new Rect(20, Ypos, 680, 130), rowbg);
+			UI.DrawTexture(new Rect(35, Ypos + 15, 100, 100), p.profilepic != null ? p.profilepic : defaultpic);
+			UI.Label(new Rect(155, Ypos + 15, 360, 50), p.PlayerName, LabelStyle2);
+			UI.Label(new Rect(155, Ypos + 70, 360, 40), detail, LabelStyle3);
+			if(button != null)
+			{
+				UI.DrawTexture(new Rect(530, Ypos + 25, 150, 80), button);
+				UI.Label(new Rect(530, Ypos + 25, 150, 80), buttonText, LabelStyle4);
+			}
+		}
+		Ypos += 140;
+	}
+
+	static string Ago(long time)
+	{
+		long seconds = UnixTimestampFromDateTime(DateTime.UtcNow) - time;
+		if(seconds < 60)
+			return "just now";
+		if(seconds < 3600)
+			return seconds / 60 + "m ago";
+		if(seconds < 86400)
+			return seconds / 3600 + "h ago";
+		return seconds / 86400 + "d ago";
+	}
+
 	public static long UnixTimestampFromDateTime(DateTime date)
 	{
 		return (long)(date - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+	}
+
+	static PlayerData ToPlayerData(JSONNode g)
+	{
+		long time;
+		long.TryParse(g["time"].Value, out time);
+		return new PlayerData(g["user_id"].AsInt, g["iPlayID"].AsInt, g["user_name"].Value, null, time,
+			g["guess"].AsInt, string.Empty, g["seen"].AsInt, string.Empty, g["counter"].AsInt, 0);
+	}
+
+	void OnYourTurn_Click(PlayerData p)
+	{
+		currentPlayerData = p;
+		Global.currPlayID = p.playId;
+		Global.Disableother();
+		if(p.guess == 1)
+		{
+			Camera.main.GetComponent<GuessScreenUI>().enabled = true;
+			return;
+		}
+		GameIntializationUI.wordFetchingCurrently = true;
+		Camera.main.GetComponent<GameIntializationUI>().enabled = true;
+		StartCoroutine("fetchWords");
+	}
+
+	void ShowAlert()
+	{
+		Alert.Intialise("Are you sure ?\nDo you want to quit game ?", AlertUI.AlertType.YesCancel, () => {
+			Global.SoundManager.SendMessage("PlayKissSound");
+			Global.Disableother();
+			Application.Quit();
+		});
+	}
+
+	/// <summary>
+	/// The player's games, coins, kisses and colour packs from the server.
+	/// </summary>
+	IEnumerator refreshList()
+	{
+		refreshing = true;
+		Global.LoadingEnable = true;
+		Global.Loadingtxt = "Loading Games";
+
+		WWWForm form = new WWWForm();
+		form.AddField("user_id", PlayerPrefs.GetString("UserID"));
+		WWW w = new WWW(Global.serverName + "/ws/?c=play&func=games", form);
+		yield return w;
+		if(w.error != null)
+		{
+			Alert.Intialise("Something went wrong.", AlertUI.AlertType.Ok, null);
+		}
+		else
+		{
+			JSONNode N = JSON.Parse(w.text);
+			PlayerPrefs.SetInt("UserCoins", N["coins"].AsInt);
+			PlayerPrefs.SetInt("UserBombs", N["bombs"].AsInt);
+			Global.colorPurchased.Clear();
+			Global.colorPurchased.Add(21);
+			foreach(JSONNode c in N["colors"].AsArray)
+				if(!Global.colorPurchased.Contains(c.AsInt))
+					Global.colorPurchased.Add(c.AsInt);
+			yourTurnPlayerData.Clear();
+			foreach(JSONNode g in N["yourturn"].AsArray)
+				yourTurnPlayerData.Add(ToPlayerData(g));
+			theirTurnPlayerData.Clear();
+			foreach(JSONNode g in N["theirturn"].AsArray)
+				theirTurnPlayerData.Add(ToPlayerData(g));
+			SuggestedPlayerData.Clear();
+			foreach(JSONNode s in N["suggested"].AsArray)
+				SuggestedPlayerData.Add(new PlayerData(s["user_id"].AsInt, 0, s["user_name"].Value, null, 0, 0, string.Empty, 0, string.Empty, 0, 0));
+			Global.LoadingEnable = false;
+			Global.Loadingtxt = string.Empty;
+		}
+		refreshing = false;
+		GameSelectionPanel.RefreshEnd = true;
+	}
+
+	/// <summary>
+	/// Fills the word list of GameIntializationUI for the game about to be drawn.
+	/// </summary>
+	IEnumerator fetchWords()
+	{
+		GameIntializationUI.wordFetchingCurrently = true;
+		WWWForm form = new WWWForm();
+		form.AddField("user_id", PlayerPrefs.GetString("UserID"));
+		WWW w = new WWW(Global.serverName + "/ws/?c=play&func=words", form);
+		yield return w;
+		if(w.error == null)
+		{
+			JSONNode N = JSON.Parse(w.text);
+			GameIntializationUI.worddatalist = Words(N["words"]);
+			GameIntializationUI.specialdatalist = new List<GameIntializationUI.Specialdata>();
+			foreach(JSONNode s in N["specials"].AsArray)
+				GameIntializationUI.specialdatalist.Add(new GameIntializationUI.Specialdata(s["bombs"].AsInt, s["category"].Value, Words(s["words"])));
+		}
+		GameIntializationUI.wordFetchingCurrently = false;
+		Global.LoadingEnable = false;
+		Global.Loadingtxt = string.Empty;
+	}
+
+	static List<GameIntializationUI.worddata> Words(JSONNode words)
+	{
+		string[] levels = { string.Empty, "easy", "medium", "hard" };
+		List<GameIntializationUI.worddata> list = new List<GameIntializationUI.worddata>();
+		foreach(JSONNode w in words.AsArray)
+			list.Add(new GameIntializationUI.worddata(w["iWordID"].AsInt, levels[Mathf.Clamp(w["level"].AsInt, 0, 3)], w["name"].Value, w["coins"].AsInt));
+		return list;
+	}
+
+	/// <summary>
+	/// Starts a game with the given player, who then draws first. After a guess the new game carries
+	/// the replay of that guess and its word list is fetched for drawing back.
+	/// </summary>
+	IEnumerator createNewGame(int userId)
+	{
+		Global.LoadingEnable = true;
+		Global.Loadingtxt = "Creating Game";
+		WWWForm form = new WWWForm();
+		form.AddField("user_id", PlayerPrefs.GetString("UserID"));
+		form.AddField("opponent_id", userId);
+		form.AddField("bPattern1", fromGuessScreen ? Global.bPattern2 : string.Empty);
+		WWW w = new WWW(Global.serverName + "/ws/?c=play&func=newgame", form);
+		yield return w;
+		JSONNode N = w.error == null ? JSON.Parse(w.text) : null;
+		if(N == null || N["success"].AsInt != 1)
+		{
+			Alert.Intialise(N == null ? "Something went wrong." : N["message"].Value, AlertUI.AlertType.Ok, null);
+			yield break;
+		}
+		PlayerData p = currentPlayerData.userId == userId ? currentPlayerData : SuggestedPlayerData.Find(s => s.userId == userId);
+		SuggestedPlayerData.RemoveAll(s => s.userId == userId);
+		yourTurnPlayerData.RemoveAll(y => y.userId == userId);
+		p.playId = N["iPlayID"].AsInt;
+		p.guess = 0;
+		p.time = UnixTimestampFromDateTime(DateTime.UtcNow);
+		yourTurnPlayerData.Insert(0, p);
+		currentPlayerData = p;
+		Global.currPlayID = p.playId;
+		Global.LoadingEnable = false;
+		Global.Loadingtxt = string.Empty;
+		if(fromGuessScreen)
+		{
+			fromGuessScreen = false;
+			StartCoroutine("fetchWords");
+		}
 	}
 	#endregion
 }

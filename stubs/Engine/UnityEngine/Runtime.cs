@@ -522,7 +522,10 @@ namespace UnityEngine
 				if (m == null)
 					continue;
 				found = true;
-				Call(c, m, value);
+				// A message that is a coroutine is started as one, as Unity does.
+				object r = Call(c, m, value);
+				if (r is IEnumerator)
+					StartCoroutine((MonoBehaviour)c, (IEnumerator)r, null);
 			}
 			if (!found && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + name + " has no receiver!");
