@@ -64,7 +64,7 @@ public class GameSelectionUI : MonoBehaviour
 	private DragablePanel GameSelectionPanel;
 	private GUISkin skin;
 	private GUIStyle LabelStyle1, LabelStyle2, LabelStyle3, LabelStyle4;
-	private Texture2D rowbg, yourturn, theirturn, suggested, playbtn, guessbtn, defaultpic;
+	private Texture2D rowbg, yourturn, theirturn, suggested, playbtn, guessbtn, defaultpic, facebookbtn;
 	private bool refreshing;
 	private float Ypos;
 	#endregion
@@ -89,6 +89,7 @@ public class GameSelectionUI : MonoBehaviour
 		playbtn     = (Texture2D)Resources.Load("GameSelection/playbtn");
 		guessbtn    = (Texture2D)Resources.Load("GameSelection/guessbtn");
 		defaultpic  = (Texture2D)Resources.Load("GameSelection/defaultpic");
+		facebookbtn = (Texture2D)Resources.Load("GameSelection/facebookbtn");
 
 		UI = new CustomUI();
 		Alert = new AlertUI();
@@ -135,6 +136,11 @@ public class GameSelectionUI : MonoBehaviour
 
 		GameSelectionPanel.Begin(new Rect(0, 0, 2000, 100000));
 		Ypos = 250;
+		if(Global.loginwithFB)
+		{
+			UI.Button(new Rect(210, Ypos, 300, 80), facebookbtn, GUIStyle.none, OnFacebook_Click);
+			Ypos += 90;
+		}
 		Section(yourturn, "your turn");
 		foreach(PlayerData p in yourTurnPlayerData.ToArray())
 			Row(p, Ago(p.time), p.guess == 1 ? guessbtn : playbtn, p.guess == 1 ? "guess" : "play", () => OnYourTurn_Click(p));
@@ -219,6 +225,12 @@ public class GameSelectionUI : MonoBehaviour
 		StartCoroutine("fetchWords");
 	}
 
+	void OnFacebook_Click()
+	{
+		Global.Disableother();
+		Camera.main.GetComponent<FacebookUI>().enabled = true;
+	}
+
 	void ShowAlert()
 	{
 		Alert.Intialise("Are you sure ?\nDo you want to quit game ?", AlertUI.AlertType.YesCancel, () => {
@@ -264,11 +276,53 @@ public class GameSelectionUI : MonoBehaviour
 			SuggestedPlayerData.Clear();
 			foreach(JSONNode s in N["suggested"].AsArray)
 				SuggestedPlayerData.Add(new PlayerData(s["user_id"].AsInt, 0, s["user_name"].Value, null, 0, 0, string.Empty, 0, string.Empty, 0, 0));
+			// Facebook friends who play are suggested too, unless a game with them is open.
+			if(FacebookUI.friendListWithApp != null)
+				foreach(FacebookUI.FacebookFriendData f in FacebookUI.friendListWithApp)
+					if(!yourTurnPlayerData.Exists(p => p.userId == f.gameUId) && !theirTurnPlayerData.Exists(p => p.userId == f.gameUId) && !SuggestedPlayerData.Exists(p => p.userId == f.gameUId))
+						SuggestedPlayerData.Add(new PlayerData(f.gameUId, 0, f.Name, f.profilepic, 0, 0, f.picURL, 0, f.fbUId, 0, 0));
 			Global.LoadingEnable = false;
 			Global.Loadingtxt = string.Empty;
 		}
 		refreshing = false;
 		GameSelectionPanel.RefreshEnd = true;
+	}
+
+	/// <summary>
+	/// Sorts the player's Facebook friends into those who play (with their user id on the server)
+	/// and those to invite, then reloads the list.
+	/// </summary>
+	void fetchFBUserInfo()
+	{
+		FB.API("me/friends", Facebook.HttpMethod.GET, result => StartCoroutine(fbFriends(JSON.Parse(result.Text)["data"])));
+	}
+
+	IEnumerator fbFriends(JSONNode friends)
+	{
+		List<string> ids = new List<string>();
+		foreach(JSONNode f in friends.AsArray)
+			ids.Add(f["id"].Value);
+		WWWForm form = new WWWForm();
+		form.AddField("fb_ids", string.Join(",", ids.ToArray()));
+		WWW w = new WWW(Global.serverName + "/ws/?c=user&func=fbfriends", form);
+		yield return w;
+		JSONNode players = w.error == null ? JSON.Parse(w.text)["friends"] : null;
+		FacebookUI.friendListWithApp = new List<FacebookUI.FacebookFriendData>();
+		FacebookUI.friendListWithoutApp = new List<FacebookUI.FacebookFriendData>();
+		foreach(JSONNode f in friends.AsArray)
+		{
+			int userId = 0;
+			if(players != null)
+				foreach(JSONNode p in players.AsArray)
+					if(p["fb_id"].Value == f["id"].Value)
+						userId = p["user_id"].AsInt;
+			FacebookUI.FacebookFriendData friend = new FacebookUI.FacebookFriendData(f["name"].Value, defaultpic, userId, f["id"].Value, f["picture"]["data"]["url"].Value);
+			if(userId != 0)
+				FacebookUI.friendListWithApp.Add(friend);
+			else
+				FacebookUI.friendListWithoutApp.Add(friend);
+		}
+		StartCoroutine("refreshList");
 	}
 
 	/// <summary>

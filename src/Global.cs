@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
@@ -31,6 +32,7 @@ public class Global : MonoBehaviour
 	#endregion
 
 	private CustomUI UI;
+	private AlertUI Alert;
 
 	#region MonoBehaviour functions
 	void Awake()
@@ -46,6 +48,7 @@ public class Global : MonoBehaviour
 		CorrectWordList   = LoadWordList("WordList/Correct");
 		IncorrectWordList = LoadWordList("WordList/Incorrect");
 		LoadingEnable = false;
+		Alert = new AlertUI();
 	}
 
 	void Start()
@@ -57,11 +60,13 @@ public class Global : MonoBehaviour
 
 	void OnGUI()
 	{
+		GUI.depth = -10;
+		if(Alert.Enable)
+			Alert.Rendrer();
 		if(!LoadingEnable)
 			return;
 		if(UI == null)
 			UI = new CustomUI();
-		GUI.depth = -10;
 		UI.SetMatrix();
 		TransperentScreen();
 		UI.DrawTexture(new Rect(260, 500, 200, 200), loadingimg);
@@ -70,6 +75,64 @@ public class Global : MonoBehaviour
 	#endregion
 
 	#region Methods
+	/// <summary>
+	/// Signs in with Facebook, then with the game server as that Facebook user, and opens the game
+	/// list with the player's Facebook friends.
+	/// </summary>
+	void FBLogin()
+	{
+		FB.Login("email,publish_actions", result => {
+			if(!FB.IsLoggedIn)
+			{
+				Alert.Intialise("Facebook login failed.", AlertUI.AlertType.Ok, null);
+				return;
+			}
+			loginwithFB = true;
+			PlayerPrefs.SetString("FBAccessToken", FB.AccessToken);
+			FB.API("me", Facebook.HttpMethod.GET, me => StartCoroutine(fbServerLogin(JSON.Parse(me.Text))));
+		});
+	}
+
+	IEnumerator fbServerLogin(JSONNode me)
+	{
+		LoadingEnable = true;
+		Loadingtxt = "Loading User Data";
+		WWWForm form = new WWWForm();
+		form.AddField("fb_id", me["id"].Value);
+		form.AddField("email_address", me["email"].Value);
+		form.AddField("user_name", me["name"].Value);
+		form.AddField("device_token", GCM.GetRegistrationId());
+		WWW w = new WWW(serverName + "/ws/?c=user&func=fblogin", form);
+		yield return w;
+		JSONNode N = w.error == null ? JSON.Parse(w.text) : null;
+		if(N == null || N["success"].AsInt != 1)
+		{
+			loginwithFB = false;
+			Alert.Intialise(N == null ? "Something went wrong." : N["message"].Value, AlertUI.AlertType.Ok, null);
+			yield break;
+		}
+		JSONNode user = N["userInfo"];
+		PlayerPrefs.SetInt("UserCoins", user["coins"].AsInt);
+		PlayerPrefs.SetInt("UserBombs", user["bombs"].AsInt);
+		PlayerPrefs.SetInt("Alert", user["eNoti"].AsInt);
+		PlayerPrefs.SetString("UserID", user["user_id"].Value);
+		PlayerPrefs.SetString("UserEmail", me["email"].Value);
+		PlayerPrefs.SetString("UserName", user["user_name"].Value);
+		if(user["vProfilePic"] != null && myProfilePic == null)
+			StartCoroutine(getMyProfilePic(user["vProfilePic"].Value));
+		Disableother();
+		GetComponent<GameSelectionUI>().enabled = true;
+		GetComponent<GameSelectionUI>().SendMessage("fetchFBUserInfo");
+	}
+
+	IEnumerator getMyProfilePic(string url)
+	{
+		WWW w = new WWW(url);
+		yield return w;
+		if(w.error == null)
+			myProfilePic = w.texture;
+	}
+
 	static List<WordItem> LoadWordList(string path)
 	{
 		List<WordItem> list = new List<WordItem>();
