@@ -536,11 +536,11 @@ public class FacebookUI : MonoBehaviour {
             
             Obj.data = temp;
             
-            currYPos = currYPos + (135 * temp.Count);
-            // CharCurrentPos is the running position after this letter's rows and before its
-            // 53-unit header gap. For example, 3 names under 'A' give 130 + 3 * 135 = 535, and the
-            // next letter counts on from 588.
+            // CharCurrentPos is the position of this letter's 53-unit header, before its rows. For
+            // example, 'A' is at 130, and 3 names under it put the next letter at 130 + 53 + 3 * 135
+            // = 588.
             Obj.CharCurrentPos = currYPos;
+            currYPos = currYPos + (135 * temp.Count);
             currYPos = currYPos + 53; // offset.
             FinalData.Add(Obj);           
         }

@@ -30,6 +30,10 @@ public class Game
 		Data = data ?? Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("GAME_DATA", Data);
 		Global.serverName = "http://127.0.0.1:" + server.Port;
+		// One process runs one scene; in-process tests reset what the screens share statically.
+		GameSelectionUI.disable = GameSelectionUI.headerDisable = false;
+		HeaderMenuUI.turnlblEnable = DrawscreenUI.bombpurchase = false;
+		GameIntializationUI.wordFetchingCurrently = false;
 		Scene.Build();
 		Runtime.Out = Out;
 		Runtime.Log = Log;
