@@ -1151,14 +1151,14 @@ public class DrawscreenUI : MonoBehaviour
     {
         string path = string.Empty;
         // Returns the first listed card folder that exists, with a trailing separator; otherwise
-        // the app's persistent data folder.
+        // the app's persistent data folder, also with a trailing separator.
         foreach (string sdcardPath in sdcardPaths)
         {
             path = string.Format("{0}{1}", sdcardPath, Path.AltDirectorySeparatorChar);
             if (Directory.Exists(path))			// a valid path has been found!
                 return path;
         }
-        return Application.persistentDataPath;
+        return Application.persistentDataPath + Path.AltDirectorySeparatorChar;
     }
     /// <summary>
     /// Waits for the end of the frame, then reads the canvas from rt rather than the screen, so

@@ -172,7 +172,7 @@ public class DrawTests
 		Assert.Equal(0x89, File.ReadAllBytes(file)[0]);
 		if(way == "save")
 		{
-			Assert.EndsWith("AdultDraw" + Global.currentWord.name + ".jpg", file);
+			Assert.Equal(Path.Combine(game.Data, "AdultDraw" + Global.currentWord.name + ".jpg"), file);
 			File.Delete(file);
 		}
 		Assert.Equal(way == "facebook", FB.IsLoggedIn);

@@ -34,6 +34,7 @@ public class Game
 		GameSelectionUI.disable = GameSelectionUI.headerDisable = false;
 		HeaderMenuUI.turnlblEnable = DrawscreenUI.bombpurchase = false;
 		GameIntializationUI.wordFetchingCurrently = false;
+		BombPurchaseUI.colorpacklist.Clear();
 		Scene.Build();
 		Runtime.Out = Out;
 		Runtime.Log = Log;
