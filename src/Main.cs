@@ -96,6 +96,9 @@ public static class Scene
 		over.NamePos2 = Part("NamePos2", false);
 		over.NamePos2.transform.position = new Vector3(3, -4, 0);
 		over.Center = Part("Center", false);
+		// The planes and photos show only on the game-over timeline.
+		foreach(GameObject shown in new[]{ over.GameoverVideoPlane, over.NewRecordVideoPlane, over.Photo1, over.Photo2 })
+			shown.SetActive(false);
 		Add<test2>(main);
 		Add<Constants>(main);
 		main.SetActive(true);
