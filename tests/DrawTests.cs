@@ -47,8 +47,6 @@ public class DrawTests
 	static Game SignedIn(int coins = 100)
 	{
 		AccountTests.SignUp(new Game(), Email());
-		// Global.Start adds the colour packs to this static list at every scene build.
-		BombPurchaseUI.colorpacklist.Clear();
 		Game game = new Game();
 		AccountTests.SignUp(game, Email());
 		if(coins != 100)

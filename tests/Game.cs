@@ -31,9 +31,9 @@ public class Game
 		Environment.SetEnvironmentVariable("GAME_DATA", Data);
 		Global.serverName = "http://127.0.0.1:" + server.Port;
 		// One process runs one scene; in-process tests reset what the screens share statically.
-		GameSelectionUI.disable = GameSelectionUI.headerDisable = false;
+		GameSelectionUI.disable = GameSelectionUI.headerDisable = GameSelectionUI.fromGuessScreen = false;
 		HeaderMenuUI.turnlblEnable = DrawscreenUI.bombpurchase = false;
-		GameIntializationUI.wordFetchingCurrently = false;
+		GameIntializationUI.wordFetchingCurrently = GuessScreenUI.playingFirstVideo = GuessScreenUI.isBPattern1Null = false;
 		BombPurchaseUI.colorpacklist.Clear();
 		Scene.Build();
 		Runtime.Out = Out;

@@ -7,19 +7,10 @@ using Xunit;
 /// <summary>
 /// The game list and the screens reached from it (J9-J15), then the rules they rest on.
 /// </summary>
-public class GameListTests : IDisposable
+public class GameListTests
 {
 	const string Settings = "tap 670 180\nwait 0.5\n", Account = Settings + "tap 345 658\nwait 0.5\n", Ok = "tap 358 755\nwait 0.5\n";
 	static bool opponent;
-
-	// Scene.Build keeps the game's static screen flags; each test starts and ends with them cleared.
-	public GameListTests() { Dispose(); }
-
-	public void Dispose()
-	{
-		GameSelectionUI.disable = GameSelectionUI.headerDisable = HeaderMenuUI.turnlblEnable = false;
-		DrawscreenUI.bombpurchase = Global.LoadingEnable = GameIntializationUI.wordFetchingCurrently = false;
-	}
 
 	static string NewName() { return "n" + Guid.NewGuid().ToString("N").Substring(0, 8); }
 

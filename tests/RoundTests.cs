@@ -23,14 +23,6 @@ public class RoundTests
 	const string DrawAndSend = "tap 360 380\nwait 0.5\ntap 360 640\nwait 0.5\ndrag 200 500 400 600\ntap 505 1225\ndrag 300 400 500 700\n"
 		+ "tap 649 1225\nwait 0.2\ndrag 100 300 600 300\nwait 0.5\ntap 360 1225\nwait 0.5\ntap 259 750\nwait 1\ntap 358 755\nwait 0.5\n";
 
-	// Scene.Build keeps the game's statics as the last test left them; each test starts as a fresh start.
-	public RoundTests()
-	{
-		GuessScreenUI.playingFirstVideo = GuessScreenUI.isBPattern1Null = GameSelectionUI.fromGuessScreen = false;
-		GameSelectionUI.disable = GameSelectionUI.headerDisable = HeaderMenuUI.turnlblEnable = false;
-		DrawscreenUI.bombpurchase = Global.LoadingEnable = GameIntializationUI.wordFetchingCurrently = false;
-	}
-
 	// A new player, signed up and left on the game list.
 	static Player NewPlayer()
 	{
