@@ -311,7 +311,7 @@ namespace UnityEngine
 		static bool IsHot(int id) { return hotOwner != null && hotOwner == (object)owner && hotId == id; }
 
 		// Unity's button: the press takes the hot control, the release inside the rect clicks.
-		static bool DoButton(Rect position, string text)
+		static bool DoButton(Rect position, string text, string kind = "button")
 		{
 			int id = ++controlId;
 			Event e = Event.current;
@@ -340,7 +340,7 @@ namespace UnityEngine
 						e.Use();
 					return false;
 				case EventType.Repaint:
-					Record("button", position, text);
+					Record(kind, position, text);
 					return false;
 			}
 			return false;
@@ -397,46 +397,19 @@ namespace UnityEngine
 		// A tap on the field opens the touch keyboard; the field then shows that keyboard's text.
 		public static string TextField(Rect position, string text, int maxLength, GUIStyle style)
 		{
-			int id = ++controlId;
-			Event e = Event.current;
+			// The field is a button that opens the keyboard; this is the id DoButton takes below.
+			int id = controlId + 1;
 			if (fieldKeyboard != null && fieldOwner == (object)owner && fieldId == id && TouchScreenKeyboard.current == fieldKeyboard)
 				text = fieldKeyboard.text;
 			if (text == null)
 				text = string.Empty;
 			if (maxLength >= 0 && text.Length > maxLength)
 				text = text.Substring(0, maxLength);
-			if (e == null)
-				return text;
-			switch (e.type)
+			if (DoButton(position, text, "field"))
 			{
-				case EventType.MouseDown:
-					if (enabled && Hit(position, e))
-					{
-						hotOwner = owner;
-						hotId = id;
-						e.Use();
-					}
-					break;
-				case EventType.MouseUp:
-					if (enabled && IsHot(id))
-					{
-						hotOwner = null;
-						e.Use();
-						if (Hit(position, e))
-						{
-							fieldKeyboard = TouchScreenKeyboard.Open(text);
-							fieldOwner = owner;
-							fieldId = id;
-						}
-					}
-					break;
-				case EventType.MouseDrag:
-					if (enabled && IsHot(id))
-						e.Use();
-					break;
-				case EventType.Repaint:
-					Record("field", position, text);
-					break;
+				fieldKeyboard = TouchScreenKeyboard.Open(text);
+				fieldOwner = owner;
+				fieldId = id;
 			}
 			return text;
 		}
