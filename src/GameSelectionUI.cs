@@ -322,6 +322,8 @@ public class GameSelectionUI : MonoBehaviour
 			else
 				FacebookUI.friendListWithoutApp.Add(friend);
 		}
+		FacebookUI.friendListWithApp.Sort();
+		FacebookUI.friendListWithoutApp.Sort();
 		StartCoroutine("refreshList");
 	}
 
@@ -375,6 +377,7 @@ public class GameSelectionUI : MonoBehaviour
 		if(N == null || N["success"].AsInt != 1)
 		{
 			Alert.Intialise(N == null ? "Something went wrong." : N["message"].Value, AlertUI.AlertType.Ok, null);
+			StartCoroutine("refreshList");
 			yield break;
 		}
 		PlayerData p = currentPlayerData.userId == userId ? currentPlayerData : SuggestedPlayerData.Find(s => s.userId == userId);

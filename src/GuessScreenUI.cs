@@ -1334,7 +1334,8 @@ public class GuessScreenUI : MonoBehaviour {
 	{
 		string guessedword=string.Empty;
 		for(int i=0;i<UsedCharDataList.Count && i<GuessedWord.Length;i++)
-			guessedword+=UsedCharDataList[i].Name.ToString();
+			if(UsedCharDataList[i].isUsed)
+				guessedword+=UsedCharDataList[i].Name.ToString();
 		print("word is "+UsedCharDataList.Count);
 			if(guessedword==GuessedWord)
 			{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using SimpleJSON;
@@ -12,7 +13,7 @@ using Xunit;
 /// </summary>
 public class FacebookTests : IDisposable
 {
-	const string Aaron = "100002210458817", Bella = "100003379120554", Mira = "100005518730092";
+	const string Aaron = "100002210458817", Anna = "100009306718452", Mira = "100005518730092", Priya = "100008150936624";
 
 	// Facebook state is static: no test leaves it for the next one.
 	public void Dispose()
@@ -23,18 +24,22 @@ public class FacebookTests : IDisposable
 		FacebookUI.friendListWithApp = FacebookUI.friendListWithoutApp = null;
 	}
 
+	static JSONNode Post(string call, Dictionary<string, string> fields)
+	{
+		using(HttpClient http = new HttpClient())
+		{
+			string url = Global.serverName + "/ws/?c=" + call.Replace("/", "&func=");
+			return JSON.Parse(http.PostAsync(url, new FormUrlEncodedContent(fields)).Result.Content.ReadAsStringAsync().Result);
+		}
+	}
+
 	/// <summary>
 	/// Makes a friend of Dana's a player on the server, as their own Facebook sign-in does.
 	/// </summary>
 	static int Register(string fbId, string name)
 	{
-		using(HttpClient http = new HttpClient())
-		{
-			FormUrlEncodedContent form = new FormUrlEncodedContent(new Dictionary<string, string>{
-				{ "fb_id", fbId }, { "email_address", fbId + "@example.com" }, { "user_name", name }, { "device_token", "x" } });
-			string text = http.PostAsync(Global.serverName + "/ws/?c=user&func=fblogin", form).Result.Content.ReadAsStringAsync().Result;
-			return JSON.Parse(text)["userInfo"]["user_id"].AsInt;
-		}
+		return Post("user/fblogin", new Dictionary<string, string>{
+			{ "fb_id", fbId }, { "email_address", fbId + "@example.com" }, { "user_name", name }, { "device_token", "x" } })["userInfo"]["user_id"].AsInt;
 	}
 
 	static FacebookUI.FacebookFriendData Friend(string name)
@@ -72,13 +77,14 @@ public class FacebookTests : IDisposable
 		int aaron = Register(Aaron, "Aaron Blake");
 		string invite = game.Run("tap 357 817\nwait 1\ntap 360 290\nwait 1\nscreen");
 		Assert.True(Game.Get<FacebookUI>().enabled);
-		Assert.Contains("label 30,183 53x53 B", invite);
-		Assert.Contains("label 160,256 500x60 bella cruz", invite);
+		Assert.Contains("label 160,203 500x60 Anna Zimmer", invite);
+		Assert.Contains("label 30,318 53x53 B", invite);
+		Assert.Contains("label 160,391 500x60 bella cruz", invite);
 		Assert.Contains("Invite to AdultDraw!", invite);
 		Assert.DoesNotContain("Aaron Blake", invite);
 
 		Assert.Contains("Shared on Fb successfully.", game.Run("tap 300 300\nwait 0.5\nscreen"));
-		Assert.Equal(Bella, FB.Feeds[FB.Feeds.Count - 1][0]);
+		Assert.Equal(Anna, FB.Feeds[FB.Feeds.Count - 1][0]);
 		Assert.Contains("Shared on Fb successfully.", game.Run("tap 358 755\nwait 0.5\ntap 570 1220\nwait 0.5\nscreen"));
 		Assert.Equal(FB.UserId, FB.Feeds[FB.Feeds.Count - 1][0]);
 
@@ -101,6 +107,17 @@ public class FacebookTests : IDisposable
 		Assert.Equal(aaron, GameSelectionUI.yourTurnPlayerData[0].userId);
 		Assert.True(Global.currPlayID > 0);
 		Assert.Equal(Global.currPlayID, GameSelectionUI.yourTurnPlayerData[0].playId);
+
+		// A friend whose turn it already is: the server refuses, and the list holds only the server's games.
+		int priya = Register(Priya, "Priya Nair");
+		Post("play/newgame", new Dictionary<string, string>{ { "user_id", priya.ToString() }, { "opponent_id", PlayerPrefs.GetString("UserID") } });
+		FacebookUI.friendListWithApp = new List<FacebookUI.FacebookFriendData>{ new FacebookUI.FacebookFriendData("Priya Nair", null, priya, Priya, string.Empty) };
+		Assert.Contains("It is Priya Nair's turn.", game.Run("tap 360 290\nwait 1\ntap 150 1220\nwait 0.5\ntap 300 1040\nwait 1\nscreen"));
+		string refused = game.Run("tap 358 755\nwait 0.5\nscreen");
+		Assert.Single(refused.Split('\n'), l => l.EndsWith("Priya Nair"));
+		Assert.DoesNotContain(GameSelectionUI.yourTurnPlayerData, p => p.userId == priya);
+		Assert.Contains(GameSelectionUI.theirTurnPlayerData, p => p.userId == priya);
+		Assert.Equal(aaron, GameSelectionUI.yourTurnPlayerData[0].userId);
 	}
 
 	[Fact]
@@ -167,13 +184,16 @@ public class FacebookTests : IDisposable
 		Assert.Contains(FacebookUI.friendListWithApp, f => f.fbUId == Aaron && f.gameUId == aaron);
 		Assert.All(FacebookUI.friendListWithApp, f => Assert.NotEqual(0, f.gameUId));
 		Assert.Contains(FacebookUI.friendListWithoutApp, f => f.Name == "Carlos Mendes" && f.gameUId == 0);
-		Assert.Equal(8, FacebookUI.friendListWithApp.Count + FacebookUI.friendListWithoutApp.Count);
+		Assert.Equal(9, FacebookUI.friendListWithApp.Count + FacebookUI.friendListWithoutApp.Count);
+		// Both lists in name order, as FacebookUI's letter index reads them.
+		foreach(List<FacebookUI.FacebookFriendData> list in new[]{ FacebookUI.friendListWithApp, FacebookUI.friendListWithoutApp })
+			Assert.Equal(list.OrderBy(f => f.Name, StringComparer.CurrentCulture), list);
 
 		// No answer: nobody plays.
 		Global.serverName = "http://127.0.0.1:1";
 		Game.Get<GameSelectionUI>().SendMessage("fetchFBUserInfo");
 		game.Run("wait 0.5");
 		Assert.Empty(FacebookUI.friendListWithApp);
-		Assert.Equal(8, FacebookUI.friendListWithoutApp.Count);
+		Assert.Equal(9, FacebookUI.friendListWithoutApp.Count);
 	}
 }

@@ -252,13 +252,17 @@ public class RoundTests
 		game.Run(Lower(at('C')) + Lower(x) + Upper(0));
 		Assert.Equal("_" + g.CharDataList[x].Name, slots());
 		Assert.False(g.CharDataList[at('C')].isUsed);
-		game.Run(Lower(at('A')) + Lower(at('T')) + Lower(at('C')));
-		Assert.Equal("A" + g.CharDataList[x].Name + "T", slots());
+		game.Run(Upper(1) + Lower(x) + Lower(at('A')) + Lower(at('T')) + Lower(at('C')));
+		Assert.Equal(g.CharDataList[x].Name + "AT", slots());
 		Assert.Equal(coins, PlayerPrefs.GetInt("UserCoins"));
-		game.Run(Upper(0) + Upper(1) + Lower(at('C')) + Lower(at('A')));
+		// The wrong word given back keeps its letters in the slots: only placed letters make the word.
+		game.Run(Upper(0) + Upper(1) + Upper(2) + Lower(at('C')));
+		Assert.Equal("C__", slots());
+		Assert.Equal(coins, PlayerPrefs.GetInt("UserCoins"));
+		game.Run(Lower(at('A')) + Lower(at('T')));
 		Assert.Equal("CAT", slots());
 		Assert.Equal(coins + 2, PlayerPrefs.GetInt("UserCoins"));
-		Assert.Equal(9, JSON.Parse(Global.bPattern2)["wordGuess"][0]["changelist"].Count);
+		Assert.Equal(13, JSON.Parse(Global.bPattern2)["wordGuess"][0]["changelist"].Count);
 	}
 
 	[Fact]
