@@ -63,6 +63,7 @@ public class DrawscreenUI : MonoBehaviour
 		UpperPanel=new UpdownPanel();
 		UpperPanel.thisPanelMotiontype=UpdownPanel.PanelMotionType.UPDOWN;
 		UpperPanel.dragInDirection=true;
+		UpperPanel.dragInRevDirection=false;
 		UpperPanel.panelCurrentpos=0;
 		UpperPanel.dragFrom=-177;
 		UpperPanel.dragTo=0;

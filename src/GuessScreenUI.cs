@@ -74,6 +74,7 @@ public class GuessScreenUI : MonoBehaviour {
 		UpperPanel=new UpdownPanel();
 		UpperPanel.thisPanelMotiontype=UpdownPanel.PanelMotionType.UPDOWN;
 		UpperPanel.dragInDirection=true;
+		UpperPanel.dragInRevDirection=false;
 		UpperPanel.panelCurrentpos=0f;
 		UpperPanel.dragFrom=-80f;
 		UpperPanel.dragTo=0f;

@@ -115,6 +115,16 @@ public class DrawTests
 	}
 
 	[Fact]
+	public void UpperTabClosesTheOpenColourStripAtTheFirstTapAndOpensItAtTheNext()
+	{
+		Game game = SignedIn();
+		StartDrawing(game);
+		Assert.Contains("texture 1,177 719x27 Drawscreen/Uppermenuline", game.Screen());
+		Assert.Contains("texture 1,0 719x27 Drawscreen/Uppermenuline", game.Run("tap 390 190\nwait 0.5\nscreen"));
+		Assert.Contains("texture 1,177 719x27 Drawscreen/Uppermenuline", game.Run("tap 390 30\nwait 0.5\nscreen"));
+	}
+
+	[Fact]
 	public void SendStoresTheStrokesMayBeRetriedAndMovesTheGameToTheirTurn()
 	{
 		Game game = SignedIn();
