@@ -197,7 +197,7 @@ public class AccountSettingUI : MonoBehaviour
 			Password=PasswordDefault;
 			ConfirmPassword=ConfirmPasswordDefault;
 		}
-		else if(PlayerPrefs.GetString("UserPassword")==Password)
+		else if(Password==PasswordDefault || Password==string.Empty || PlayerPrefs.GetString("UserPassword")==Global.PasswordHash(PlayerPrefs.GetString("UserEmail"),Password))
 		{
 			UI.Starttime=Time.time;
 			closeAnimationEnable=true;
@@ -209,7 +209,7 @@ public class AccountSettingUI : MonoBehaviour
 			Global.Loadingtxt="Reserving Password";
 			string url=Global.serverName+"/ws/?c=user&func=changepass";
 			WWWForm form=new WWWForm();
-			form.AddField("email_address",email);
+			form.AddField("email_address",PlayerPrefs.GetString("UserEmail"));
 			form.AddField("password",Password);
 			WWW w=new WWW(url,form);
 			yield return w;
@@ -225,7 +225,7 @@ public class AccountSettingUI : MonoBehaviour
 				string q1 = N["success"].ToString();
 				if( q1.Contains("1")==true ) 
 				{
-					PlayerPrefs.SetString("UserPassword",Password);
+					PlayerPrefs.SetString("UserPassword",Global.PasswordHash(PlayerPrefs.GetString("UserEmail"),Password));
 					print("password changed");
 					cancelbtnHandler();
 				}

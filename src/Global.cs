@@ -2,6 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.RegularExpressions;
 
 /// <summary>
@@ -169,6 +171,16 @@ public class Global : MonoBehaviour
 		foreach(MonoBehaviour m in Camera.main.GetComponents<MonoBehaviour>())
 			if(!(m is Global) && !(m is UserInfo))
 				m.enabled = false;
+	}
+
+	/// <summary>
+	/// What the device keeps of the account's password: a hash salted with the e-mail address, never
+	/// the password itself.
+	/// </summary>
+	public static string PasswordHash(string email, string password)
+	{
+		byte[] salt = Encoding.UTF8.GetBytes("UserPassword:" + email.ToLowerInvariant());
+		return Convert.ToBase64String(Rfc2898DeriveBytes.Pbkdf2(password, salt, 10000, HashAlgorithmName.SHA256, 32));
 	}
 
 	public static bool IsEmail(string email)

@@ -389,7 +389,7 @@ public class LoginUI : MonoBehaviour
 				password = q2;
 				
 				PlayerPrefs.SetString("UserID",UserIdTemp.ToString());
-				PlayerPrefs.SetString("UserPassword",q2);
+				PlayerPrefs.SetString("UserPassword",Global.PasswordHash(EmailAddress,q2));
 				PlayerPrefs.SetString("UserName",q3);
 				
 				if(friendtxt != string.Empty)
@@ -539,7 +539,7 @@ public class LoginUI : MonoBehaviour
 				PlayerPrefs.SetInt("Alert",N["userInfo"]["eNoti"].AsInt);
 
 				PlayerPrefs.SetString("UserID",N["userInfo"]["user_id"].ToString().Replace("\"",string.Empty).Trim());
-				PlayerPrefs.SetString("UserPassword",password);
+				PlayerPrefs.SetString("UserPassword",Global.PasswordHash(EmailAddress,password));
 				PlayerPrefs.SetString("UserEmail",EmailAddress);
 				PlayerPrefs.SetString("UserName",N["userInfo"]["user_name"].ToString().Replace("\"",string.Empty).Trim());
 			

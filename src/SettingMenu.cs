@@ -249,5 +249,6 @@ public class SettingMenu : MonoBehaviour {
 				print("alert " + currTemp);
 			}
 		}
+		currAlertSettings = PlayerPrefs.GetInt("Alert");
 	}
 }

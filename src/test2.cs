@@ -91,7 +91,7 @@ public class test2 : MonoBehaviour {
 			{
 				response = string.Empty+uID;
 				PlayerPrefs.SetString("UserID",q1);
-				PlayerPrefs.SetString("UserPassword",q2);
+				PlayerPrefs.SetString("UserPassword",Global.PasswordHash(emailID,q2));
 				PlayerPrefs.SetString("UserName",q3);
 				response = "email created";
 				if(username != string.Empty)
@@ -155,8 +155,10 @@ public class test2 : MonoBehaviour {
 				string q2 = N["userInfo"]["coins"].ToString();
 				q1 =q1.Substring(1,q1.Length-2);
 				q2 =q2.Substring(1,q2.Length-2);
-				PlayerPrefs.SetString("UserID",N["userInfo"]["user_id"].ToString());
-				PlayerPrefs.SetString("UserPassword",password);
+				PlayerPrefs.SetInt("UserBombs",int.Parse(q1));
+				PlayerPrefs.SetInt("UserCoins",int.Parse(q2));
+				PlayerPrefs.SetString("UserID",N["userInfo"]["user_id"].ToString().Replace("\"",string.Empty).Trim());
+				PlayerPrefs.SetString("UserPassword",Global.PasswordHash(emailID,password));
 				PlayerPrefs.SetString("UserEmail",emailID);
 				PlayerPrefs.SetString("UserName",N["userInfo"]["user_name"].ToString().Replace("\"",string.Empty).Trim());
 				response = w.text;

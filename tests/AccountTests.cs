@@ -63,7 +63,7 @@ public class AccountTests
 	{
 		string email = NewEmail();
 		SignUp(new Game(), email);
-		string password = PlayerPrefs.GetString("UserPassword");
+		string password = Game.PasswordOf(email);
 
 		Game game = new Game();
 		string screen = game.Run("tap 368 1100\nwait 0.5\ntap 360 448\ntype " + email + "\ndone\ntap 360 769\nwait 0.5\nscreen");
@@ -80,6 +80,8 @@ public class AccountTests
 		game.Run("tap 360 645\ntype " + password + "\ndone\ntap 360 769\nwait 0.5");
 		Assert.Equal(email, PlayerPrefs.GetString("UserEmail"));
 		Assert.True(Game.Get<GameSelectionUI>().enabled);
+		// The device keeps no plain password.
+		Assert.NotEqual(password, PlayerPrefs.GetString("UserPassword"));
 	}
 
 	[Fact]
@@ -107,10 +109,13 @@ public class AccountTests
 		game.Run("enable test2\ntap 60 60\ntype " + email + "\ndone\ntap 60 160\ntype " + name + "\ndone\ntap 60 450\nwait 0.2");
 		Assert.Contains(name + " Username Saved", game.Screen());
 		Assert.Equal(name, PlayerPrefs.GetString("UserName"));
+		string id = PlayerPrefs.GetString("UserID"), password = Game.PasswordOf(email);
+		Assert.NotEqual(password, PlayerPrefs.GetString("UserPassword"));
 
-		string password = PlayerPrefs.GetString("UserPassword");
 		game.Run("tap 60 270\ntype " + password + "\ndone\ntap 60 450\nwait 0.2");
 		Assert.Contains("\"success\":1", game.Screen());
+		Assert.Equal(id, PlayerPrefs.GetString("UserID"));
+		Assert.NotEqual(password, PlayerPrefs.GetString("UserPassword"));
 	}
 
 	[Fact]

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -55,6 +56,17 @@ public class Game
 	public string Screen()
 	{
 		return string.Join("\n", Runtime.ScreenLines());
+	}
+
+	/// <summary>
+	/// The account's password as the server stand-in holds it (the player keeps only a hash).
+	/// </summary>
+	public static string PasswordOf(string email)
+	{
+		foreach(object user in (System.Collections.IEnumerable)typeof(GameServer).GetField("users", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server))
+			if((string)user.GetType().GetField("Email").GetValue(user) == email)
+				return (string)user.GetType().GetField("Password").GetValue(user);
+		return null;
 	}
 
 	public static T Get<T>() where T : Component

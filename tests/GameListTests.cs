@@ -42,7 +42,7 @@ public class GameListTests
 		string email = NewEmail(), other = NewName();
 		AccountTests.SignUp(new Game(), email);
 		int id = int.Parse(PlayerPrefs.GetString("UserID"));
-		string password = PlayerPrefs.GetString("UserPassword");
+		string password = Game.PasswordOf(email);
 		Game first = new Game();
 		AccountTests.SignUp(first, NewEmail(), other);
 		Game.Get<GameSelectionUI>().SendMessage("createNewGame", id);
@@ -218,27 +218,34 @@ public class GameListTests
 	[Fact]
 	public void AccountPasswordBranches()
 	{
-		string name = NewName();
+		string name = NewName(), email = NewEmail();
 		Game game = new Game();
-		AccountTests.SignUp(game, NewEmail(), name);
+		AccountTests.SignUp(game, email, name);
 		string old = PlayerPrefs.GetString("UserPassword");
 		Func<string, string, string> save = (fields, confirm) => game.Run(Account + fields + "tap 360 727\ntype pw1234\ndone\ntap 360 844\ntype " + confirm + "\ndone\ntap 360 984\nwait 0.5\nscreen");
 
 		Assert.Contains("Password doesn't match.", save("", "pw1235"));
-		game.Run(Ok + "tap 360 1099\nwait 0.5");
-		// The server refuses an e-mail it does not know and its message shows.
-		Assert.Contains("Email address not found.", save("tap 360 448\ntype x\ndone\n", "pw1234"));
-		Assert.Equal(old, PlayerPrefs.GetString("UserPassword"));
-		game.Run(Ok + "tap 360 1099\nwait 0.5");
+		// With no new password, save closes the screen.
+		game.Run(Ok + "tap 360 984\nwait 0.5");
+		Assert.True(On<GameSelectionUI>() && !On<AccountSettingUI>());
+
+		// An edited e-mail field does not move the change to another account.
+		Assert.DoesNotContain("Email address not found.", save("tap 360 448\ntype x\ndone\n", "pw1234"));
+		Assert.Equal("pw1234", Game.PasswordOf(email));
+		Assert.NotEqual(old, PlayerPrefs.GetString("UserPassword"));
+		Assert.NotEqual("pw1234", PlayerPrefs.GetString("UserPassword"));
+		Assert.True(On<GameSelectionUI>() && !On<AccountSettingUI>());
 
 		// A new name and password: both saved, then the list.
 		save("tap 360 268\ntype x\ndone\n", "pw1234");
 		Assert.Equal(name + "x", PlayerPrefs.GetString("UserName"));
-		Assert.Equal("pw1234", PlayerPrefs.GetString("UserPassword"));
 		Assert.True(On<GameSelectionUI>() && !On<AccountSettingUI>());
 
-		// The stored password closes the screen with no call: an unknown e-mail goes unnoticed.
-		Assert.DoesNotContain("Email address not found.", save("tap 360 448\ntype x\ndone\n", "pw1234"));
+		// The stored password closes the screen with no call: an unreachable server goes unnoticed.
+		string server = Global.serverName;
+		Global.serverName = "http://127.0.0.1:1";
+		Assert.DoesNotContain("Something went wrong.", save("", "pw1234"));
+		Global.serverName = server;
 		Assert.True(On<GameSelectionUI>() && !On<AccountSettingUI>());
 	}
 }

@@ -37,7 +37,7 @@ public class RoundTests
 	{
 		Game game = new Game(p.Game.Data);
 		game.Run("tap 368 1100\nwait 0.5\ntap 360 448\ntype " + p.Name + "@example.com\ndone\ntap 360 769\nwait 0.5\ntap 360 645\ntype "
-			+ PlayerPrefs.GetString("UserPassword") + "\ndone\ntap 360 769\nwait 0.5");
+			+ Game.PasswordOf(p.Name + "@example.com") + "\ndone\ntap 360 769\nwait 0.5");
 		return game;
 	}
 
