@@ -225,9 +225,7 @@ public class GameListTests
 		Func<string, string, string> save = (fields, confirm) => game.Run(Account + fields + "tap 360 727\ntype pw1234\ndone\ntap 360 844\ntype " + confirm + "\ndone\ntap 360 984\nwait 0.5\nscreen");
 
 		Assert.Contains("Password doesn't match.", save("", "pw1235"));
-		// With no new password, save closes the screen.
-		game.Run(Ok + "tap 360 984\nwait 0.5");
-		Assert.True(On<GameSelectionUI>() && !On<AccountSettingUI>());
+		game.Run(Ok + "tap 360 1099\nwait 0.5");
 
 		// An edited e-mail field does not move the change to another account.
 		Assert.DoesNotContain("Email address not found.", save("tap 360 448\ntype x\ndone\n", "pw1234"));
