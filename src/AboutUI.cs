@@ -67,6 +67,7 @@ public class AboutUI : MonoBehaviour {
 	
 	
 	void OnDisable(){
+		aboutPanel.Release();
 		cancelbtnHandler-=OnCancelbtn_Click;
     	privacypolicybtnHandler-=OnPrivacyPolicybtn_Click;
     	termbtnHandler-=Ontermbtn_Click;

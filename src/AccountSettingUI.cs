@@ -70,6 +70,7 @@ public class AccountSettingUI : MonoBehaviour
 	
 	void OnDisable()
 	{
+		AccountSettingPanel.Release();
 		savebtnHandler-=OnSavebtn_Click;
 		cancelbtnHandler-=OnCancelbtn_Click;
 		logoutbtnHandler-=OnLogoutbtn_Click;

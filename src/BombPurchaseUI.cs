@@ -89,6 +89,7 @@ public class BombPurchaseUI : MonoBehaviour {
 
 	void OnDisable()
 	{
+		bombpurchasePanel.Release();
 		Camera.main.GetComponent<HeaderMenuUI>().enabled=false;
 	}
 

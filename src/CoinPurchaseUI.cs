@@ -56,6 +56,7 @@ public class CoinPurchaseUI : MonoBehaviour
 
 	void OnDisable()
 	{
+		coinpurchasePanel.Release();
 		Camera.main.GetComponent<HeaderMenuUI>().enabled = false;
 	}
 

@@ -143,9 +143,9 @@ public class CustomUI
     				{
     					if (Mathf.Abs(e.delta.y) <= 50)
     					{
-							// Each qualifying drag event toggles the delete button between shown
-							// and a zero rect. A zero rect cannot be hit and draws nothing.
-							if(this.Deletebtnrect!=Deletebtnrectposition)
+							// A leftward drag shows the delete button and a rightward one hides it as
+							// a zero rect, which cannot be hit and draws nothing.
+							if(e.delta.x<0)
 							{
 								this.Deletebtnrect = Deletebtnrectposition;		
 							}
@@ -159,9 +159,9 @@ public class CustomUI
     		}
     	}
 
-        // Skipping the row button while dragging or over the delete area keeps a delete tap from
-        // also firing the row handler.
-        if (!dragged && !Deletebtnrectposition.Contains(e.mousePosition))
+        // Skipping the row button while dragging or over the shown delete button keeps a delete tap
+        // from also firing the row handler.
+        if (!dragged && !this.Deletebtnrect.Contains(e.mousePosition))
         {
             if (GUI.Button(this.ScreenCenterRect(rect), text,style))
             {
@@ -355,6 +355,8 @@ public class CustomUI
 		
 		if (keyboard != null && keyboard.active && FieldSelected == fieldName)
 		{	
+			if (keyboard.text.Length > maxlength)
+				keyboard.text = keyboard.text.Substring(0, maxlength);
 			currentTextOut = keyboard.text;
 			string innertext = (currentTextOut == string.Empty) ? defaultText : currentTextOut;
 
@@ -394,6 +396,8 @@ public class CustomUI
 
 		if (keyboard != null && keyboard.active && FieldSelected == fieldName)
 		{
+			if (keyboard.text.Length > maxlength)
+				keyboard.text = keyboard.text.Substring(0, maxlength);
 			text = keyboard.text;
 			string Innertext = text;
 			while (style.CalcSize(new GUIContent(Innertext)).x*ratio > this.ScreenCenterRect(rect).width * ratio)
@@ -467,6 +471,8 @@ public class CustomUI
 		
 		if (keyboard != null && keyboard.active && FieldSelected == fieldName)
 		{	
+			if (keyboard.text.Length > maxlength)
+				keyboard.text = keyboard.text.Substring(0, maxlength);
 			currentTextOut = keyboard.text;
 			string innertext = (currentTextOut == string.Empty) ? defaultText : currentTextOut;
 

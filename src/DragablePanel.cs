@@ -89,6 +89,17 @@ public class DragablePanel : MonoBehaviour {
 	}
 	
 	/// <summary>
+	/// Takes the handlers off EasyTouch's events. A panel made with new gets no OnDisable, so its
+	/// host calls this from its own.
+	/// </summary>
+	public void Release(){
+		EasyTouch.On_Swipe -= On_Drag;
+		EasyTouch.On_SwipeStart -= On_DragStart;
+		EasyTouch.On_SwipeEnd -= On_DragEnd;
+		EasyTouch.On_TouchDown -= On_TouchDown;
+	}
+	
+	/// <summary>
 	/// A new touch stops any glide still running. A vertical panel stops only when the touch moved
 	/// less than 5 px in y.
 	/// </summary>
@@ -249,7 +260,7 @@ public class DragablePanel : MonoBehaviour {
 						PanelCurrentPos = Mathf.Lerp(PanelPosAfterDrag,0,(Time.time-dragTime)/TotaldragTime);
 					}
 					else if(PanelPosAfterDrag<-PanelSize){
-						if(PanelSize>Screen.width){
+						if(PanelSize+Screen.width>Screen.width){
 							PanelCurrentPos = Mathf.Lerp(PanelPosAfterDrag,-PanelSize,(Time.time-dragTime)/TotaldragTime);
 						}
 						else{

@@ -246,6 +246,9 @@ public class DrawscreenUI : MonoBehaviour
 	/// </summary>
 	private void OnDisable()
 	{
+		ColorPanel.Release();
+		LowerPanel.Release();
+		UpperPanel.Release();
 		GamePlayCam.targetTexture=null;
 		RenderTexture.active = null;
 		GamePlayCam.transform.GetComponent<LineRenderer>().SetVertexCount(0);

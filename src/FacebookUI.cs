@@ -171,6 +171,7 @@ public class FacebookUI : MonoBehaviour {
     }
     
     void OnDisable() {        
+        FacebookPanel.Release();
         playbtnHandler -= OnPlaybtn_Click;        
         SharebtnHandler -= OnSharebtn_Click;
         InvitebtnHandler -= OnInvitebtn_Click;

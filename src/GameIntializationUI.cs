@@ -121,6 +121,7 @@ public class GameIntializationUI : MonoBehaviour
 	//disablling the script
 	void OnDisable()
 	{
+		GameIntializationPanel.Release();
 		specialWordListVisible=false;
 		HeaderMenuUI.turnlblEnable= false;
 		GameSelectionUI.disable = false;

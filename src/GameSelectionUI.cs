@@ -99,6 +99,7 @@ public class GameSelectionUI : MonoBehaviour
 
 	void OnDisable()
 	{
+		GameSelectionPanel.Release();
 		Camera.main.GetComponent<HeaderMenuUI>().enabled = false;
 	}
 

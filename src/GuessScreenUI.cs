@@ -223,6 +223,8 @@ public class GuessScreenUI : MonoBehaviour {
 	
 	void OnDisable()
 	{
+		LowerPanel.Release();
+		UpperPanel.Release();
 		StopCoroutine("getBackupRendertexture");
 		StopCoroutine("startGameplay");
 		GamePlayCam.targetTexture = null;

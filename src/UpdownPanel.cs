@@ -33,13 +33,25 @@ public class UpdownPanel : MonoBehaviour {
 		dragInRevDirection=true;
 		dragStartTime=dragFrom=dragTo=panelCurrentpos=0;
 		once=false;
-		// These handlers go on static EasyTouch events, so every instance hears every gesture.
+		// These handlers go on static EasyTouch events, so every instance hears every gesture until
+		// Release takes them off.
 		EasyTouch.On_Swipe+=new EasyTouch.SwipeHandler(On_Drag);
 		EasyTouch.On_SwipeStart+=new EasyTouch.SwipeStartHandler(On_DragStart);
 		EasyTouch.On_SwipeEnd+=new EasyTouch.SwipeEndHandler(On_DragEnd);
 		EasyTouch.On_SimpleTap+=new EasyTouch.SimpleTapHandler(On_SimpleTap);
 		
 		dragEnable=true;
+	}
+	
+	/// <summary>
+	/// Takes the handlers off EasyTouch's events. A panel made with new gets no OnDisable, so its
+	/// host calls this from its own.
+	/// </summary>
+	public void Release(){
+		EasyTouch.On_Swipe-=new EasyTouch.SwipeHandler(On_Drag);
+		EasyTouch.On_SwipeStart-=new EasyTouch.SwipeStartHandler(On_DragStart);
+		EasyTouch.On_SwipeEnd-=new EasyTouch.SwipeEndHandler(On_DragEnd);
+		EasyTouch.On_SimpleTap-=new EasyTouch.SimpleTapHandler(On_SimpleTap);
 	}
 	
 	void On_SimpleTap(Gesture g){

@@ -115,6 +115,9 @@ public class LayoutTests
 		Assert.True(box.Enable);
 		Assert.Contains("Forgot Password?", game.Run("tap 355 636\ntype ann@example.com\nscreen"));
 		Assert.Equal("ann@example.com", box.InputText);
+		// The box takes at most 50 characters.
+		game.Run("type " + new string('a', 40));
+		Assert.Equal(50, box.InputText.Length);
 
 		game.Run("tap 607 492");
 		Assert.True(box.Enable);

@@ -146,4 +146,19 @@ public class PanelTests
 		game.Run("wait 0.3");
 		Assert.Equal(-177f, p.panelCurrentpos);
 	}
+
+	[Fact]
+	public void ALeftScreensPanelsStopHearingSwipes()
+	{
+		Game game = new Game();
+		System.Func<int> dragStarts = () => {
+			int before = game.Log.ToString().Split("Dragstart").Length;
+			game.Run("drag 360 1250 360 1100");
+			return game.Log.ToString().Split("Dragstart").Length - before;
+		};
+		game.Run("enable DrawscreenUI\nwait 0.1");
+		int first = dragStarts();
+		game.Run("disable DrawscreenUI\nenable DrawscreenUI\nwait 0.1");
+		Assert.Equal(first, dragStarts());
+	}
 }
