@@ -972,8 +972,8 @@ public class DrawscreenUI : MonoBehaviour
         print(N["mainArray"].Count);
     }
     /// <summary>
-    /// Sends the drawing once. onceUpload is cleared again only when the user dismisses the
-    /// network-failure alert.
+    /// Sends the drawing once. onceUpload is cleared again only when the user dismisses a
+    /// failure alert (a network error or an answer without success).
     /// </summary>
     IEnumerator upload()
     {
@@ -1022,11 +1022,13 @@ public class DrawscreenUI : MonoBehaviour
                         break;
                 }
             }
-            string success=N["success"].ToString();
+            string success=N==null?string.Empty:N["success"].ToString();
             // Success is judged by the "success" value containing a "1".
             if(success!=null && !success.Contains("1"))
             {
-                Alert.Intialise("Sending Failed..Try Again.",AlertUI.AlertType.Ok,null);
+                Alert.Intialise("Sending Failed..Try Again.",AlertUI.AlertType.Ok,new CustomUI.ButtonHandler(()=>{
+                    onceUpload=false;
+                }));
             }else{
                 print("before "+GameSelectionUI.yourTurnPlayerData.Count);
                 // On success the friend moves from "your turn" to the front of "their turn" with
@@ -1132,11 +1134,11 @@ public class DrawscreenUI : MonoBehaviour
     }
     /// <summary>
     /// Example: if "/mnt/sdcard/" exists and the word is "cat", the name is
-    /// "/mnt/sdcard/AdultDrawcat.jpg". The same word overwrites the earlier file.
+    /// "/mnt/sdcard/AdultDrawcat.png". The same word overwrites the earlier file.
     /// </summary>
     public static string ScreenShotName()
     {
-        return string.Format("{0}" + "AdultDraw" + "{1}.jpg", 
+        return string.Format("{0}" + "AdultDraw" + "{1}.png", 
             SetDataPath(),
             Global.currentWord.name.ToString());
     }

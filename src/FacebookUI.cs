@@ -377,10 +377,10 @@ public class FacebookUI : MonoBehaviour {
     }
 
     /// <summary>
-    /// Shows the same message whatever FBResult holds.
+    /// Shows the success message, or a failure message when FBResult holds an error.
     /// </summary>
     void callBackHere(FBResult fb) {
-        Alert.Intialise("Shared on Fb successfully.",AlertUI.AlertType.Ok, null);
+        Alert.Intialise(string.IsNullOrEmpty(fb.Error)?"Shared on Fb successfully.":"Something went wrong.",AlertUI.AlertType.Ok, null);
     }
     // OnClick Share ButtonHandler
     void OnSharebtn_Click() {

@@ -71,9 +71,8 @@ public class GameOverUI : MonoBehaviour
 		
 		GameoverVideoPlane.active = true;
 		
-		// A stored Sound value of 0 mutes the video audio.
-		if(PlayerPrefs.GetInt("Sound") ==0)
-			GameoverVideoPlane.GetComponent<AudioSource>().mute = true;
+		// A stored Sound value of 0 mutes the video audio; any other value unmutes it.
+		GameoverVideoPlane.GetComponent<AudioSource>().mute = PlayerPrefs.GetInt("Sound") ==0;
 		
 		var AspectRatio = (Screen.height/ (float)Screen.width);
 		print("Aspect Ratio"  + AspectRatio);
@@ -415,12 +414,12 @@ public class GameOverUI : MonoBehaviour
 		// taller and sits above the 25-high tail.
 		float Len = Labelstyle7.CalcHeight(new GUIContent(Global.Currentmsg.ToString()),245);
 		
-		UI.DrawTexture(new Rect(XPos - 16f- UI.Xoffset/UI.ratio,VideoAnimationStart? Mathf.Lerp((Screen.height -Namepos1ScreenPos.y)/UI.ratio - 20,Screen.height/UI.ratio + (Screen.height -Namepos1ScreenPos.y)/UI.ratio - 18,(Time.time - VideoAnimationStartTime)/1)
-				         :(Screen.height -Namepos1ScreenPos.y)/UI.ratio - 16,32,25),CommentLower);
-		UI.DrawTexture(new Rect(XPos - 128f - UI.Xoffset/UI.ratio,VideoAnimationStart? Mathf.Lerp((Screen.height -Namepos1ScreenPos.y)/UI.ratio - 20 - Len ,Screen.height/UI.ratio + (Screen.height -Namepos1ScreenPos.y)/UI.ratio - 16-Len,(Time.time - VideoAnimationStartTime)/1)
-				         :(Screen.height -Namepos1ScreenPos.y)/UI.ratio - 16 - (Len+20),256,Len+20),CommentUpper);
-		UI.Label(new Rect(XPos - 128f - UI.Xoffset/UI.ratio,VideoAnimationStart? Mathf.Lerp((Screen.height -Namepos1ScreenPos.y)/UI.ratio - 20 - Len,Screen.height/UI.ratio + (Screen.height -Namepos1ScreenPos.y)/UI.ratio - 16 - Len,(Time.time - VideoAnimationStartTime)/1)
-				         :(Screen.height -Namepos1ScreenPos.y)/UI.ratio - 16 -Len,245,Len),Global.Currentmsg,Labelstyle7);
+		UI.DrawTexture(new Rect(XPos - 16f- UI.Xoffset/UI.ratio,VideoAnimationStart? Mathf.Lerp((Screen.height -NamePos2ScreenPos.y)/UI.ratio - 20,Screen.height/UI.ratio + (Screen.height -NamePos2ScreenPos.y)/UI.ratio - 18,(Time.time - VideoAnimationStartTime)/1)
+				         :(Screen.height -NamePos2ScreenPos.y)/UI.ratio - 16,32,25),CommentLower);
+		UI.DrawTexture(new Rect(XPos - 128f - UI.Xoffset/UI.ratio,VideoAnimationStart? Mathf.Lerp((Screen.height -NamePos2ScreenPos.y)/UI.ratio - 20 - Len ,Screen.height/UI.ratio + (Screen.height -NamePos2ScreenPos.y)/UI.ratio - 16-Len,(Time.time - VideoAnimationStartTime)/1)
+				         :(Screen.height -NamePos2ScreenPos.y)/UI.ratio - 16 - (Len+20),256,Len+20),CommentUpper);
+		UI.Label(new Rect(XPos - 128f - UI.Xoffset/UI.ratio,VideoAnimationStart? Mathf.Lerp((Screen.height -NamePos2ScreenPos.y)/UI.ratio - 20 - Len,Screen.height/UI.ratio + (Screen.height -NamePos2ScreenPos.y)/UI.ratio - 16 - Len,(Time.time - VideoAnimationStartTime)/1)
+				         :(Screen.height -NamePos2ScreenPos.y)/UI.ratio - 16 -Len,245,Len),Global.Currentmsg,Labelstyle7);
 		}
 	}
 }

@@ -227,6 +227,7 @@ public class GuessScreenUI : MonoBehaviour {
 		UpperPanel.Release();
 		StopCoroutine("getBackupRendertexture");
 		StopCoroutine("startGameplay");
+		StopCoroutine("undoReplay");
 		GamePlayCam.targetTexture = null;
 		RenderTexture.active = null;
 		GameObject[] deleteLine = GameObject.FindGameObjectsWithTag("lines");
@@ -366,9 +367,9 @@ public class GuessScreenUI : MonoBehaviour {
 
 								globalJ++;
 							}						
-							else if(globalJ <= arrays[globalI].Count-1)
+							else
 							{
-								Vector2 touchPoint = new Vector2((arrays[globalI][globalJ].x*Screen.width)/senderWidth,(arrays[globalI][globalJ].y*Screen.height)/senderHeight);
+								Vector2 touchPoint = new Vector2((arrays[globalI][Mathf.Min(globalJ,arrays[globalI].Count-1)].x*Screen.width)/senderWidth,(arrays[globalI][Mathf.Min(globalJ,arrays[globalI].Count-1)].y*Screen.height)/senderHeight);
 								Vector3 temp1 = GamePlayCam.ScreenToWorldPoint(new Vector3(touchPoint.x,touchPoint.y,0));
 								three_point.Add(new Vector3(temp1.x,temp1.y,0));
 								if(three_point.Count > 4)
@@ -421,8 +422,8 @@ public class GuessScreenUI : MonoBehaviour {
 								}
 								Graphics.DrawMesh(mCurr, bezier_generated_point, Quaternion.Euler(new Vector3(-90,0,0)), mat, 9);
 								myLine = null;
-								print("before "+globalI+" "+globalJ+" "+arrays[globalI][globalJ].x);
-								StartCoroutine(getBackupRendertexture());
+								print("before "+globalI+" "+globalJ+" "+arrays[globalI][Mathf.Min(globalJ,arrays[globalI].Count-1)].x);
+								StartCoroutine("getBackupRendertexture");
 								globalI++;
 								globalJ=0;
 							}
@@ -431,14 +432,14 @@ public class GuessScreenUI : MonoBehaviour {
 						else if(pointsUndo[globalI]==1) //meaning its a cleared all so erase all and start
 						{
 							print("here1");
-							StartCoroutine(startGameplay());
+							StartCoroutine("startGameplay");
 							globalI++;
 							globalJ=0;
 						}
 						
 						else if(pointsUndo[globalI]==2)
 						{
-							StartCoroutine(undoReplay());
+							StartCoroutine("undoReplay");
 							globalI++;
 							globalJ=0;
 						}
@@ -826,7 +827,7 @@ public class GuessScreenUI : MonoBehaviour {
 			if(found)
 			{
 				print("found at "+globalI);
-				StartCoroutine(startGameplay());
+				StartCoroutine("startGameplay");
 			}
 			
 			
@@ -1182,9 +1183,11 @@ public class GuessScreenUI : MonoBehaviour {
 			yield return null;
 		print(w.text);
 		print("W TEXT "+w.text+"  "+Time.time);
-		if (w.error != null)
+		if (w.error != null || w.text.Trim() == string.Empty)
 		{
 			print("its error");
+			Global.Disableother();
+			Camera.main.GetComponent<GameSelectionUI>().enabled=true;
 		}
 		else
 		{
@@ -1306,7 +1309,7 @@ public class GuessScreenUI : MonoBehaviour {
 		int count = CharDataList.Count-1;
 		while(CharDataList.Count<12)
 		{
-			char rchar = (char)UnityEngine.Random.Range((int)'A',(int)'Z');
+			char rchar = (char)UnityEngine.Random.Range((int)'A',(int)'Z'+1);
 			List<chardata> temp = CharDataList.FindAll(ch=>ch.Name==rchar);
 			print("Char"+rchar);
 			if(temp.Count==0)
@@ -1344,14 +1347,16 @@ public class GuessScreenUI : MonoBehaviour {
 			{
 				if(playingFirstVideo)
 				{
-				    correct=true;
+					if(!correct)
 					PlayerPrefs.SetInt("UserCoins",PlayerPrefs.GetInt("UserCoins")+Global.currentWord.coins);
+				    correct=true;
 					print("check "+PlayerPrefs.GetInt("UserCoins"));
 					if(!playVideoCalled)
 					StartCoroutine("PlayVideo");
 				}
 				else
 				{
+					if(!correct)
 					PlayerPrefs.SetInt("UserCoins",PlayerPrefs.GetInt("UserCoins")+Global.currentWord.coins);
 					correct=true;
 					Global.bPattern2 = newJSON.ToString();
@@ -1371,7 +1376,7 @@ public class GuessScreenUI : MonoBehaviour {
 		Global.SoundManager.SendMessage("PlayKissSound");
 		bombUsed=true;
 		int Count=0;
-		int RemoveCharCount=GuessedWord.Length<9?4:3;
+		int RemoveCharCount=Mathf.Min(GuessedWord.Length<9?4:3,12-GuessedWord.Length);
 		RemovedChar.Clear();
 		while(Count<RemoveCharCount)
 		{

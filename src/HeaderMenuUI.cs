@@ -181,7 +181,7 @@ public class HeaderMenuUI : MonoBehaviour
                 DrawscreenUI.bombpurchase=false;
                 Camera.main.GetComponent<BombPurchaseUI>().enabled =false;
                 currentselectedMenu = selectedMenu.gameselection;
-                Camera.main.backgroundColor   = new Color(190,190,190);
+                Camera.main.backgroundColor   = new Color(190/255f,190/255f,190/255f);
             }
             else if(Menustack[Menustack.Count-1] == "CoinPurchaseUI"){    
                     // If CoinPurchaseUI is the only entry, pressing back does nothing.

@@ -136,6 +136,12 @@ public class DrawTests
 		Assert.Contains("Sending Failed..Try Again.", game.Run("tap 259 751\nwait 1\nscreen"));
 		Global.serverName = server;
 		game.Run("tap 358 755\nwait 0.5");
+		// A send the server refuses may be retried too.
+		int play = Global.currPlayID;
+		Global.currPlayID = 999999;
+		Assert.Contains("Sending Failed..Try Again.", game.Run("tap 360 1225\nwait 0.5\ntap 259 751\nwait 1\nscreen"));
+		Global.currPlayID = play;
+		game.Run("tap 358 755\nwait 0.5");
 
 		string sent = Send(game, "guess this");
 		Assert.Contains("Drawing Sent.", sent);
@@ -180,7 +186,7 @@ public class DrawTests
 		Assert.Equal(0x89, File.ReadAllBytes(file)[0]);
 		if(way == "save")
 		{
-			Assert.Equal(Path.Combine(game.Data, "AdultDraw" + Global.currentWord.name + ".jpg"), file);
+			Assert.Equal(Path.Combine(game.Data, "AdultDraw" + Global.currentWord.name + ".png"), file);
 			File.Delete(file);
 		}
 		Assert.Equal(way == "facebook", FB.IsLoggedIn);

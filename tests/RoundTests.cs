@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -239,6 +240,12 @@ public class RoundTests
 		Assert.Contains("label 30,1213 93x42 2", kiss);
 		Assert.Equal(5, kiss.Split('\n').Count(l => l.EndsWith("80x80 Drawscreen/Guess/wordemptylbl")));
 		Assert.Contains("Correct!", game.Run("wait 1\nscreen"));
+
+		// A stroke of one point (a tap, as another sender may send it) ends as a dot and the replay goes on.
+		int from = game.Log.GetStringBuilder().Length;
+		Open(game, Drawing("cat").Replace("{\"x\":\"10\",\"y\":\"20\"},{\"x\":\"30\",\"y\":\"40\"},{\"x\":\"50\",\"y\":\"60\"}", "{\"x\":\"10\",\"y\":\"20\"}"), false);
+		game.Run("wait 2");
+		Assert.Matches(@"before 0 1 10\n(.*\n)*before 2 ", game.Log.ToString().Substring(from));
 	}
 
 	[Fact]
@@ -269,13 +276,16 @@ public class RoundTests
 	public void KissTakesOnlyLettersOutsideTheWordAndIsStored()
 	{
 		Player p = NewPlayer();
-		foreach(string word in new[]{ "fish", "fish", "telescope", "telescope" })
+		foreach(string word in new[]{ "fish", "fish", "telescope", "telescope", "lighthouse" })
 		{
 			PlayerPrefs.SetInt("UserBombs", 5);
 			GuessScreenUI g = Open(p.Game, Drawing(word), false);
-			p.Game.Run("tap 76 1171\nwait 0.1");
+			// A word of ten letters leaves only two letters to take; the kiss must still end.
+			Thread tap = new Thread(() => p.Game.Run("tap 76 1171\nwait 0.1")) { IsBackground = true };
+			tap.Start();
+			Assert.True(tap.Join(10000));
 			List<GuessScreenUI.chardata> removed = F<List<GuessScreenUI.chardata>>(g, "RemovedChar");
-			Assert.Equal(word.Length < 9 ? 4 : 3, removed.Count);
+			Assert.Equal(Math.Min(word.Length < 9 ? 4 : 3, 12 - word.Length), removed.Count);
 			Assert.DoesNotContain(removed, d => word.ToUpper().Contains(d.Name));
 			Assert.Equal(string.Concat(removed.Select(d => d.Name)), string.Concat(g.CharDataList.Skip(12 - removed.Count).Select(d => d.Name)));
 			Assert.Equal(4, g.NoOfBomb);
@@ -294,7 +304,10 @@ public class RoundTests
 			string key = c[0] == 1 ? "CurrentCorrectWord" : "CurrentInCorrectWord";
 			GameOverUI.correstAns = c[0] == 1;
 			PlayerPrefs.SetInt(key, c[1]);
+			PlayerPrefs.SetInt("Sound", c[1] == 31 ? 0 : 1);
 			Assert.Contains((c[0] == 1 ? Global.CorrectWordList : Global.IncorrectWordList)[c[1]].Text, game.Run("enable GameOverUI\nscreen"));
+			// The video is muted only while the sound is off.
+			Assert.Equal(c[1] == 31, Game.Get<GameOverUI>().GameoverVideoPlane.GetComponent<AudioSource>().mute);
 			game.Run("wait 10\ntap 360 1076");
 			Assert.Equal(c[2], PlayerPrefs.GetInt(key));
 			Assert.True(Game.Get<GameIntializationUI>().enabled);
