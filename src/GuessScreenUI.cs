@@ -369,7 +369,9 @@ public class GuessScreenUI : MonoBehaviour {
 							}						
 							else
 							{
-								Vector2 touchPoint = new Vector2((arrays[globalI][Mathf.Min(globalJ,arrays[globalI].Count-1)].x*Screen.width)/senderWidth,(arrays[globalI][Mathf.Min(globalJ,arrays[globalI].Count-1)].y*Screen.height)/senderHeight);
+								// A stroke of one point ends on that point.
+								int lastJ=Mathf.Min(globalJ,arrays[globalI].Count-1);
+								Vector2 touchPoint = new Vector2((arrays[globalI][lastJ].x*Screen.width)/senderWidth,(arrays[globalI][lastJ].y*Screen.height)/senderHeight);
 								Vector3 temp1 = GamePlayCam.ScreenToWorldPoint(new Vector3(touchPoint.x,touchPoint.y,0));
 								three_point.Add(new Vector3(temp1.x,temp1.y,0));
 								if(three_point.Count > 4)
@@ -422,7 +424,7 @@ public class GuessScreenUI : MonoBehaviour {
 								}
 								Graphics.DrawMesh(mCurr, bezier_generated_point, Quaternion.Euler(new Vector3(-90,0,0)), mat, 9);
 								myLine = null;
-								print("before "+globalI+" "+globalJ+" "+arrays[globalI][Mathf.Min(globalJ,arrays[globalI].Count-1)].x);
+								print("before "+globalI+" "+globalJ+" "+arrays[globalI][lastJ].x);
 								StartCoroutine("getBackupRendertexture");
 								globalI++;
 								globalJ=0;
