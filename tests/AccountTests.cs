@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The e-mail account jobs against the server stand-in (J4-J8).
+/// The e-mail account screens against the server stand-in.
 /// </summary>
 public class AccountTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The coin shop (J20): packs are paid through billing, which answers unpaid unless a test says so.
+/// The coin shop: packs are paid through billing, which answers unpaid unless a test says so.
 /// </summary>
 public class CoinShopTests
 {

@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The draw screen and the kiss and colour-pack shop (J16-J19) against the server stand-in. A game
+/// The draw screen and the kiss and colour-pack shop against the server stand-in. A game
 /// is started with the first suggested player, whoever that is; what was sent is read back from
 /// the server.
 /// </summary>

@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Facebook sign-in, the friends screen and logout (J25-J27), and FacebookUI's list rules.
+/// Facebook sign-in, the friends screen and logout, and FacebookUI's list rules.
 /// The Facebook stand-in signs in Dana (stubs/Engine/facebook.json).
 /// </summary>
 public class FacebookTests : IDisposable

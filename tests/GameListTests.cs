@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The game list and the screens reached from it (J9-J15), then the rules they rest on.
+/// The game list and the screens reached from it, then the rules they rest on.
 /// </summary>
 public class GameListTests
 {
@@ -37,7 +37,7 @@ public class GameListTests
 	static bool On<T>() where T : Behaviour { return Game.Get<T>().enabled; }
 
 	[Fact]
-	public void J9_ListShowsHeaderAndGamesRefreshesAndBackAsksToQuit()
+	public void ListShowsHeaderAndGamesRefreshesAndBackAsksToQuit()
 	{
 		string email = NewEmail(), other = NewName();
 		AccountTests.SignUp(new Game(), email);
@@ -66,7 +66,7 @@ public class GameListTests
 	}
 
 	[Fact]
-	public void J10_NewGameGoesOnTopAndOpensItsWordList()
+	public void NewGameGoesOnTopAndOpensItsWordList()
 	{
 		EnsureOpponent();
 		Game game = new Game();
@@ -82,7 +82,7 @@ public class GameListTests
 	}
 
 	[Fact]
-	public void J11_ChoosingAWordOpensTheDrawScreen()
+	public void ChoosingAWordOpensTheDrawScreen()
 	{
 		Game game = WordList();
 		string word = GameIntializationUI.worddatalist[0].name, name = GameSelectionUI.currentPlayerData.PlayerName;
@@ -91,7 +91,7 @@ public class GameListTests
 	}
 
 	[Fact]
-	public void J12_HeaderBackShopsAndSettings()
+	public void HeaderBackShopsAndSettings()
 	{
 		Game game = WordList();
 		game.Run("tap 50 180\nwait 0.5");
@@ -109,7 +109,7 @@ public class GameListTests
 	}
 
 	[Fact]
-	public void J13_SettingsSwitchSoundAndAlertsOpenFeedbackAndClose()
+	public void SettingsSwitchSoundAndAlertsOpenFeedbackAndClose()
 	{
 		Game game = new Game();
 		AccountTests.SignUp(game, NewEmail());
@@ -127,7 +127,7 @@ public class GameListTests
 	}
 
 	[Fact]
-	public void J14_AccountRenamesCancelsAndLogsOut()
+	public void AccountRenamesCancelsAndLogsOut()
 	{
 		string name = NewName();
 		AccountTests.SignUp(new Game(), NewEmail(), name + "t");
@@ -149,7 +149,7 @@ public class GameListTests
 	}
 
 	[Fact]
-	public void J15_AboutOpensSixLinksAndCloses()
+	public void AboutOpensSixLinksAndCloses()
 	{
 		Game game = new Game();
 		AccountTests.SignUp(game, NewEmail());

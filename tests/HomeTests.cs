@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The start and the home screen (J1-J3).
+/// The start and the home screen.
 /// </summary>
 public class HomeTests
 {

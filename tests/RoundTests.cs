@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Guessing, the guess replay, game over and a whole round between two players (J21-J24), then
+/// Guessing, the guess replay, game over and a whole round between two players, then
 /// the rules of the guess and game-over screens.
 /// </summary>
 public class RoundTests
@@ -72,7 +72,7 @@ public class RoundTests
 
 	static string Upper(int i) { return "tap " + (Slot(i) + 35) + " 1003\n"; }
 
-	static T F<T>(object o, string name) { return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
+	static T Field<T>(object o, string name) { return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
 
 	// A drawing as DrawscreenUI sends it (a stroke, undo, an eraser stroke, clear all), with the guess replay when given.
 	static string Drawing(string word, string guess = "")
@@ -118,7 +118,7 @@ public class RoundTests
 	}
 
 	[Fact]
-	public void J21_GuessReplaysTheDrawingAndChecksTheWord()
+	public void GuessReplaysTheDrawingAndChecksTheWord()
 	{
 		Player b = NewPlayer(), a = NewPlayer();
 		StartAndDraw(a.Game, b);
@@ -146,7 +146,7 @@ public class RoundTests
 	}
 
 	[Fact]
-	public void J22_GameOverRunsItsTimelineThenDrawsBackToTheNewPlay()
+	public void GameOverRunsItsTimelineThenDrawsBackToTheNewPlay()
 	{
 		Player[] p = Opened();
 		Game game = p[1].Game;
@@ -175,7 +175,7 @@ public class RoundTests
 	}
 
 	[Fact]
-	public void J23_DrawerWatchesTheGuessWithItsKissThenGuesses()
+	public void DrawerWatchesTheGuessWithItsKissThenGuesses()
 	{
 		Player[] p = Opened();
 		Game game = p[1].Game;
@@ -192,7 +192,7 @@ public class RoundTests
 	}
 
 	[Fact]
-	public void J24_WholeRoundMovesTheGameBetweenTurns()
+	public void WholeRoundMovesTheGameBetweenTurns()
 	{
 		Player b = NewPlayer(), a = NewPlayer();
 		StartAndDraw(a.Game, b);
@@ -224,9 +224,9 @@ public class RoundTests
 			+ "'timestamp':'0.0','iBombs':'0','changelist':[{'isupperlist':'0','id':'0','timestamp':'0.5','targetId':'0'},{'isupperlist':'0','id':'3','timestamp':'1.0','targetId':'1'},"
 			+ "{'isupperlist':'1','id':'1','timestamp':'1.5','targetId':'3'}]},{'upperList':['C','0','0'],'lowerList':['0','A','T','X','0','0','0','0','R','U','I','O'],'timestamp':'2.0',"
 			+ "'iBombs':'1','changelist':[{'isupperlist':'0','id':'1','timestamp':'2.5','targetId':'1'},{'isupperlist':'0','id':'2','timestamp':'3.0','targetId':'2'}]}]"), true);
-		Assert.Equal("0201 0010 2030", string.Join(" ", new[]{ "pointsUndo", "pointsEraser", "pointsSize" }.Select(f => string.Concat(F<List<int>>(g, f)))));
-		Assert.Equal(new Color(1, 0, 0.5f).ToString(), F<List<Color>>(g, "pointsColor")[0].ToString());
-		Assert.Equal("10,20 30,40 50,60", string.Join(" ", F<List<List<GuessScreenUI.point>>>(g, "arrays")[0].Select(q => q.x + "," + q.y)));
+		Assert.Equal("0201 0010 2030", string.Join(" ", new[]{ "pointsUndo", "pointsEraser", "pointsSize" }.Select(f => string.Concat(Field<List<int>>(g, f)))));
+		Assert.Equal(new Color(1, 0, 0.5f).ToString(), Field<List<Color>>(g, "pointsColor")[0].ToString());
+		Assert.Equal("10,20 30,40 50,60", string.Join(" ", Field<List<List<GuessScreenUI.point>>>(g, "arrays")[0].Select(q => q.x + "," + q.y)));
 		Assert.Equal(new object[]{ "CAT", 2, "hi", 3 }, new object[]{ Global.currentWord.name, Global.currentWord.coins, Global.Currentmsg, g.NoOfBomb });
 
 		string c = game.Run("wait 0.5\nscreen"), cx = game.Run("wait 0.5\nscreen"), back = game.Run("wait 0.5\nscreen"), kiss = game.Run("wait 0.5\nscreen");
@@ -284,7 +284,7 @@ public class RoundTests
 			Thread tap = new Thread(() => p.Game.Run("tap 76 1171\nwait 0.1")) { IsBackground = true };
 			tap.Start();
 			Assert.True(tap.Join(10000));
-			List<GuessScreenUI.chardata> removed = F<List<GuessScreenUI.chardata>>(g, "RemovedChar");
+			List<GuessScreenUI.chardata> removed = Field<List<GuessScreenUI.chardata>>(g, "RemovedChar");
 			Assert.Equal(Math.Min(word.Length < 9 ? 4 : 3, 12 - word.Length), removed.Count);
 			Assert.DoesNotContain(removed, d => word.ToUpper().Contains(d.Name));
 			Assert.Equal(string.Concat(removed.Select(d => d.Name)), string.Concat(g.CharDataList.Skip(12 - removed.Count).Select(d => d.Name)));
