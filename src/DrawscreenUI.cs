@@ -1221,7 +1221,7 @@ public class DrawscreenUI : MonoBehaviour
             // The Twitter post result events do nothing here; the screen leaves after a fixed five
             // seconds whatever the outcome.
             TwitterAndroid.postStatusUpdate("I just drew a naughty picture on Adult-Draw!",bytes);
-            StartCoroutine(UploadCompleteonFacebook());
+            StartCoroutine(UploadCompleteonTwitter());
         }
     }
     public void CallBackAfterImageUpload(FBResult result)
@@ -1281,7 +1281,7 @@ public class DrawscreenUI : MonoBehaviour
         
     }
 
-    IEnumerator UploadCompleteonFacebook()
+    IEnumerator UploadCompleteonTwitter()
     {
         yield return new WaitForSeconds(5);
         Global.Loadingtxt=String.Empty;

@@ -1591,8 +1591,8 @@ public class GuessScreenUI : MonoBehaviour {
 		{
 			string data=w.text;
 			JSONNode N=JSONNode.Parse(data);
-			int id=N["success"].AsInt;
-			if(id	==	0)
+			int status=N["success"].AsInt;
+			if(status	==	0)
 			{ /* not updated*/} 
 		}
 	}

@@ -29,7 +29,7 @@ public class LoginUI : MonoBehaviour
 
 	bool PasswordScreenEnable;
 
-	string UserId = string.Empty;
+	string ForgotPasswordStatus = string.Empty;
 
 	AlertUI Alert;
 	InputBoxUI InputBox;
@@ -56,7 +56,7 @@ public class LoginUI : MonoBehaviour
 		EmailAddress = string.Empty;
 		friendtxt = string.Empty;
 		password = string.Empty;
-		UserId = string.Empty;
+		ForgotPasswordStatus = string.Empty;
 
 		UI = new CustomUI();
 		playbtnHandler += new CustomUI.ButtonHandler(OnPlayBtn_click);
@@ -236,10 +236,10 @@ public class LoginUI : MonoBehaviour
 					}
 				}
 
-				UserId = N["success"].ToString();
+				ForgotPasswordStatus = N["success"].ToString();
 				
 				
-				if(!UserId.Contains("0"))
+				if(!ForgotPasswordStatus.Contains("0"))
 				{
 					Alert.Intialise("New Password sent.",AlertUI.AlertType.Ok,null);
 				}
