@@ -740,7 +740,6 @@ public class GuessScreenUI : MonoBehaviour {
 				mulValue =0;
 			
 			Rect temp = new Rect(140+(90*i1),YPos/UI.ratio+10+mulValue,80,80);	
-			chardata chard	=	CharDataList[i];
 			if(!CharDataList[i].isUsed)
 			{
 				if(!playingFirstVideo && !correct)
@@ -1308,7 +1307,6 @@ public class GuessScreenUI : MonoBehaviour {
 		char[] DataList    =   GuessedWord.ToUpper().ToCharArray();
 		for(int i=0;i<DataList.Length && i<12;i++)
 			CharDataList.Add(new chardata(DataList[i],false));
-		int count = CharDataList.Count-1;
 		while(CharDataList.Count<12)
 		{
 			char rchar = (char)UnityEngine.Random.Range((int)'A',(int)'Z'+1);
@@ -1316,7 +1314,6 @@ public class GuessScreenUI : MonoBehaviour {
 			print("Char"+rchar);
 			if(temp.Count==0)
 			  CharDataList.Add(new chardata(rchar,false));
-			count++;
 		}
 		SuffleList();
 	}
