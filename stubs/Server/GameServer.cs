@@ -72,16 +72,16 @@ public class GameServer
 		LoadWords(Path.Combine(AppContext.BaseDirectory, "words.json"));
 		calls = new Dictionary<string, Func<object>>
 		{
-			{ "user/emailverify", () => new Obj { { "user_id", ByEmail(F("email_address"))?.Id ?? 0 } } },
+			{ "user/emailverify", () => new Obj { { "user_id", ByEmail(Field("email_address"))?.Id ?? 0 } } },
 			{ "user/register", () => Register() },
 			{ "user/reserve", () => Reserve() },
 			{ "user/login", () => Login() },
 			{ "user/forgotpassword", () => ForgotPassword() },
 			{ "user/changepass", () => ChangePass() },
 			{ "user/logout", () => WithUser(u => Ok()) },
-			{ "user/notichange", () => WithUser(u => { u.ENoti = I("eNoti"); return Ok(); }) },
-			{ "user/updatebombs", () => WithUser(u => { u.Bombs = I("iBombs"); return Ok(); }) },
-			{ "user/updatecoins", () => WithUser(u => { u.Coins = I("iCoins"); return Ok(); }) },
+			{ "user/notichange", () => WithUser(u => { u.ENoti = IntField("eNoti"); return Ok(); }) },
+			{ "user/updatebombs", () => WithUser(u => { u.Bombs = IntField("iBombs"); return Ok(); }) },
+			{ "user/updatecoins", () => WithUser(u => { u.Coins = IntField("iCoins"); return Ok(); }) },
 			{ "user/fblogin", () => FbLogin() },
 			{ "user/fbfriends", () => FbFriends() },
 			{ "game/buybombs", () => WithUser(BuyBombs) },
@@ -239,16 +239,16 @@ public class GameServer
 
 	#region helpers
 
-	string F(string name)
+	string Field(string name)
 	{
 		string value;
 		return form.TryGetValue(name, out value) ? value.Trim() : "";
 	}
 
-	int I(string name)
+	int IntField(string name)
 	{
 		int value;
-		int.TryParse(F(name), NumberStyles.Integer, CultureInfo.InvariantCulture, out value);
+		int.TryParse(Field(name), NumberStyles.Integer, CultureInfo.InvariantCulture, out value);
 		return value;
 	}
 
@@ -268,7 +268,7 @@ public class GameServer
 	User ByName(string name) { return users.FirstOrDefault(u => string.Equals(u.Name, name, StringComparison.OrdinalIgnoreCase)); }
 
 	// The user named by the form's user_id (or, failing that, its email_address).
-	User FormUser() { return form.ContainsKey("user_id") && I("user_id") != 0 ? ById(I("user_id")) : ByEmail(F("email_address")); }
+	User FormUser() { return form.ContainsKey("user_id") && IntField("user_id") != 0 ? ById(IntField("user_id")) : ByEmail(Field("email_address")); }
 
 	object WithUser(Func<User, object> call)
 	{
@@ -317,7 +317,7 @@ public class GameServer
 
 	object Register()
 	{
-		string email = F("email_address");
+		string email = Field("email_address");
 		if (email == "")
 			return new Obj { { "user_id", 0 }, { "password", "Email address is required." }, { "user_name", "" } };
 		if (ByEmail(email) != null)
@@ -329,7 +329,7 @@ public class GameServer
 	object Reserve()
 	{
 		User u = FormUser();
-		string name = F("user_name");
+		string name = Field("user_name");
 		if (u == null)
 			return Fail("User not found.");
 		if (name == "")
@@ -343,15 +343,15 @@ public class GameServer
 
 	object Login()
 	{
-		User u = ByEmail(F("email_address"));
-		if (u == null || u.Password != F("password"))
+		User u = ByEmail(Field("email_address"));
+		if (u == null || u.Password != Field("password"))
 			return Fail("Invalid Email or Password.");
 		return LoginAnswer(u);
 	}
 
 	object ForgotPassword()
 	{
-		User u = ByEmail(F("email_address"));
+		User u = ByEmail(Field("email_address"));
 		if (u == null)
 			return Fail("Email address not found.");
 		u.Password = NewPassword();
@@ -362,21 +362,21 @@ public class GameServer
 
 	object ChangePass()
 	{
-		User u = ByEmail(F("email_address"));
+		User u = ByEmail(Field("email_address"));
 		if (u == null)
 			return Fail("Email address not found.");
-		if (F("password") == "")
+		if (Field("password") == "")
 			return Fail("Password is required.");
-		u.Password = F("password");
+		u.Password = Field("password");
 		return new Obj { { "success", 1 }, { "message", "Password changed." } };
 	}
 
 	object FbLogin()
 	{
-		string fbId = F("fb_id");
+		string fbId = Field("fb_id");
 		if (fbId == "")
 			return Fail("Facebook id is required.");
-		User u = users.FirstOrDefault(x => x.FbId == fbId) ?? ByEmail(F("email_address")) ?? NewUser(F("email_address"), F("user_name"));
+		User u = users.FirstOrDefault(x => x.FbId == fbId) ?? ByEmail(Field("email_address")) ?? NewUser(Field("email_address"), Field("user_name"));
 		u.FbId = fbId;
 		return LoginAnswer(u);
 	}
@@ -384,7 +384,7 @@ public class GameServer
 	object FbFriends()
 	{
 		List<object> friends = new List<object>();
-		foreach (string id in F("fb_ids").Split(',').Select(s => s.Trim()).Where(s => s != ""))
+		foreach (string id in Field("fb_ids").Split(',').Select(s => s.Trim()).Where(s => s != ""))
 		{
 			User u = users.FirstOrDefault(x => x.FbId == id);
 			if (u != null)
@@ -399,20 +399,20 @@ public class GameServer
 
 	object BuyBombs(User u)
 	{
-		int price = I("coins");
-		if (I("nos") <= 0 || price < 0)
+		int price = IntField("coins");
+		if (IntField("nos") <= 0 || price < 0)
 			return Fail("Invalid purchase.");
 		if (u.Coins < price)
 			return Fail("Not enough coins.");
 		u.Coins -= price;
-		u.Bombs += I("nos");
+		u.Bombs += IntField("nos");
 		return new Obj { { "success", 1 }, { "coins", u.Coins }, { "bombs", u.Bombs } };
 	}
 
 	object BuyColors(User u)
 	{
-		int price = I("coins");
-		List<int> packs = F("colors").Split(',').Select(s => { int n; return int.TryParse(s.Trim(), out n) ? n : 0; }).Where(n => n != 0).ToList();
+		int price = IntField("coins");
+		List<int> packs = Field("colors").Split(',').Select(s => { int n; return int.TryParse(s.Trim(), out n) ? n : 0; }).Where(n => n != 0).ToList();
 		if (packs.Count == 0 || price < 0)
 			return Fail("Invalid purchase.");
 		if (packs.All(u.Colors.Contains))
@@ -463,7 +463,7 @@ public class GameServer
 	// by it (the caller has guessed and now draws back); an unsent play of the caller's is reused.
 	object NewGame(User u)
 	{
-		User other = ById(I("opponent_id"));
+		User other = ById(IntField("opponent_id"));
 		if (other == null || other == u)
 			return Fail("Opponent not found.");
 		string pattern = form.ContainsKey("bPattern1") ? form["bPattern1"] : "";
@@ -490,27 +490,27 @@ public class GameServer
 
 	object SendDrawing()
 	{
-		Play p = plays.FirstOrDefault(x => x.Id == I("iPlayID"));
+		Play p = plays.FirstOrDefault(x => x.Id == IntField("iPlayID"));
 		if (p == null || p.Done)
 			return Fail("Game not found.");
 		p.P2 = form.ContainsKey("bPattern2") ? form["bPattern2"] : "";
-		p.WordId = I("iWordID");
+		p.WordId = IntField("iWordID");
 		p.Sent = true;
 		p.Seen = false;
 		p.Time = Now();
 		// The drawer's coins and kisses as the game holds them.
 		User drawer = ById(p.Drawer);
-		if (F("iCoins") != "")
-			drawer.Coins = I("iCoins");
-		if (F("iBombs") != "")
-			drawer.Bombs = I("iBombs");
+		if (Field("iCoins") != "")
+			drawer.Coins = IntField("iCoins");
+		if (Field("iBombs") != "")
+			drawer.Bombs = IntField("iBombs");
 		return Ok();
 	}
 
 	object ReceiveDrawing()
 	{
 		Obj answer = Ok();
-		Play p = plays.FirstOrDefault(x => x.Id == I("iPlayID"));
+		Play p = plays.FirstOrDefault(x => x.Id == IntField("iPlayID"));
 		if (p == null)
 			return answer;
 		if (p.Sent)
