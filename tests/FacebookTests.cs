@@ -140,8 +140,7 @@ public class FacebookTests : IDisposable
 		List<FacebookUI.FacebookFriendData> friends = new List<FacebookUI.FacebookFriendData>{
 			Friend("Aaron"), Friend("bella"), Friend("2Fast"), Friend("al"), Friend("zoe") };
 		typeof(FacebookUI).GetMethod("FillFinalList", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ui, new object[]{ friends });
-		List<FacebookUI.NameWiseFilteredData> final = (List<FacebookUI.NameWiseFilteredData>)typeof(FacebookUI)
-			.GetField("FinalData", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui);
+		List<FacebookUI.NameWiseFilteredData> final = Game.Field<List<FacebookUI.NameWiseFilteredData>>(ui, "FinalData");
 
 		// One bucket per letter, empty ones too; lower case joins its letter, a digit goes to '#'.
 		Assert.Equal(27, final.Count);

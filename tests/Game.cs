@@ -69,6 +69,14 @@ public class Game
 		return null;
 	}
 
+	/// <summary>
+	/// A private instance field of a game object, read by name.
+	/// </summary>
+	public static T Field<T>(object o, string name)
+	{
+		return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+	}
+
 	public static T Get<T>() where T : Component
 	{
 		return Camera.main.GetComponent<T>();

@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -19,11 +18,6 @@ public class LayoutTests
 			if(UI.Button(new Rect(500,1200,100,60),"probe"))
 				Clicked = true;
 		}
-	}
-
-	static T Field<T>(object o, string name)
-	{
-		return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
 	}
 
 	[Fact]
@@ -92,7 +86,7 @@ public class LayoutTests
 	public void AlertClosesAfterItsAnimation()
 	{
 		Game game = new Game();
-		AlertUI alert = Field<AlertUI>(Game.Get<HomeUI>(), "Alert");
+		AlertUI alert = Game.Field<AlertUI>(Game.Get<HomeUI>(), "Alert");
 		game.Run("key Escape\nwait 0.5\ntap 476 751");
 		Assert.True(alert.Enable);
 		// Shrinking: the panel is still drawn, the message is hidden.
@@ -111,7 +105,7 @@ public class LayoutTests
 	{
 		Game game = new Game();
 		game.Run("tap 368 1100\nwait 0.5\ntap 372 880\nwait 0.5");
-		InputBoxUI box = Field<InputBoxUI>(Game.Get<LoginUI>(), "InputBox");
+		InputBoxUI box = Game.Field<InputBoxUI>(Game.Get<LoginUI>(), "InputBox");
 		Assert.True(box.Enable);
 		Assert.Contains("Forgot Password?", game.Run("tap 355 636\ntype ann@example.com\nscreen"));
 		Assert.Equal("ann@example.com", box.InputText);

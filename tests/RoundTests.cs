@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using SimpleJSON;
 using UnityEngine;
@@ -71,8 +70,6 @@ public class RoundTests
 	static string Lower(int i) { return "tap " + (180 + 90 * (i % 6)) + " " + (1118 + 100 * (i / 6)) + "\n"; }
 
 	static string Upper(int i) { return "tap " + (Slot(i) + 35) + " 1003\n"; }
-
-	static T Field<T>(object o, string name) { return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
 
 	// A drawing as DrawscreenUI sends it (a stroke, undo, an eraser stroke, clear all), with the guess replay when given.
 	static string Drawing(string word, string guess = "")
@@ -224,9 +221,9 @@ public class RoundTests
 			+ "'timestamp':'0.0','iBombs':'0','changelist':[{'isupperlist':'0','id':'0','timestamp':'0.5','targetId':'0'},{'isupperlist':'0','id':'3','timestamp':'1.0','targetId':'1'},"
 			+ "{'isupperlist':'1','id':'1','timestamp':'1.5','targetId':'3'}]},{'upperList':['C','0','0'],'lowerList':['0','A','T','X','0','0','0','0','R','U','I','O'],'timestamp':'2.0',"
 			+ "'iBombs':'1','changelist':[{'isupperlist':'0','id':'1','timestamp':'2.5','targetId':'1'},{'isupperlist':'0','id':'2','timestamp':'3.0','targetId':'2'}]}]"), true);
-		Assert.Equal("0201 0010 2030", string.Join(" ", new[]{ "pointsUndo", "pointsEraser", "pointsSize" }.Select(f => string.Concat(Field<List<int>>(g, f)))));
-		Assert.Equal(new Color(1, 0, 0.5f).ToString(), Field<List<Color>>(g, "pointsColor")[0].ToString());
-		Assert.Equal("10,20 30,40 50,60", string.Join(" ", Field<List<List<GuessScreenUI.point>>>(g, "arrays")[0].Select(q => q.x + "," + q.y)));
+		Assert.Equal("0201 0010 2030", string.Join(" ", new[]{ "pointsUndo", "pointsEraser", "pointsSize" }.Select(f => string.Concat(Game.Field<List<int>>(g, f)))));
+		Assert.Equal(new Color(1, 0, 0.5f).ToString(), Game.Field<List<Color>>(g, "pointsColor")[0].ToString());
+		Assert.Equal("10,20 30,40 50,60", string.Join(" ", Game.Field<List<List<GuessScreenUI.point>>>(g, "arrays")[0].Select(q => q.x + "," + q.y)));
 		Assert.Equal(new object[]{ "CAT", 2, "hi", 3 }, new object[]{ Global.currentWord.name, Global.currentWord.coins, Global.Currentmsg, g.NoOfBomb });
 
 		string c = game.Run("wait 0.5\nscreen"), cx = game.Run("wait 0.5\nscreen"), back = game.Run("wait 0.5\nscreen"), kiss = game.Run("wait 0.5\nscreen");
@@ -284,7 +281,7 @@ public class RoundTests
 			Thread tap = new Thread(() => p.Game.Run("tap 76 1171\nwait 0.1")) { IsBackground = true };
 			tap.Start();
 			Assert.True(tap.Join(10000));
-			List<GuessScreenUI.chardata> removed = Field<List<GuessScreenUI.chardata>>(g, "RemovedChar");
+			List<GuessScreenUI.chardata> removed = Game.Field<List<GuessScreenUI.chardata>>(g, "RemovedChar");
 			Assert.Equal(Math.Min(word.Length < 9 ? 4 : 3, 12 - word.Length), removed.Count);
 			Assert.DoesNotContain(removed, d => word.ToUpper().Contains(d.Name));
 			Assert.Equal(string.Concat(removed.Select(d => d.Name)), string.Concat(g.CharDataList.Skip(12 - removed.Count).Select(d => d.Name)));
